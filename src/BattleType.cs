@@ -1,0 +1,9 @@
+/// <summary>
+/// Battle difficulty tiers; Boss battles trigger PoliticalPreference.
+/// </summary>
+public enum BattleType
+{
+    Common,
+    Elite,
+    Boss,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Bug report severity levels.
+/// </summary>
+public enum BugSeverity
+{
+    Critical,
+    Normal,
+    Minor,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Class filter relative to the current character.
+/// </summary>
+public enum ClassFilter
+{
+    Any,
+    Current,
+    Classless,
+}

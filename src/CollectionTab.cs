@@ -1,0 +1,9 @@
+/// <summary>
+/// Tabs in the collection screen.
+/// </summary>
+public enum CollectionTab
+{
+    Cards,
+    Classes,
+    Artifacts,
+}

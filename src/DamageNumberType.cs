@@ -1,0 +1,11 @@
+/// <summary>
+/// Styles for popup numbers.
+/// </summary>
+public enum DamageNumberType
+{
+    Blood,
+    Shield,
+    ShieldGain,
+    Heal,
+    Nullified,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// An enemy's main intent and a second one.
+/// </summary>
+public struct EnemyIntention
+{
+    public EnemyIntentionKind primary;
+    public EnemyIntentionKind secondary;
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Top-level game state.
+/// </summary>
+public enum GameState
+{
+    MenuState,
+    MapState,
+    BattleState,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Marks an artifact as handling trigger args of type T.
+/// </summary>
+public interface IHandles<T>
+{
+    void Execute(T trigger);
+}

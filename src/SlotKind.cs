@@ -1,0 +1,8 @@
+/// <summary>
+/// Specific slots use a set item; Random slots pick one instead.
+/// </summary>
+public enum SlotKind
+{
+    Specific,
+    Random
+}

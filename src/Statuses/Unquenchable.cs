@@ -1,0 +1,21 @@
+using System;
+using Entities;
+using UnityEngine;
+
+namespace Statuses;
+
+[Serializable]
+public class Unquenchable : HardcodedStatus {
+    int triggerNonce;
+    public override void Attach(RuntimeBattleUnit self) {
+        self.unquenchable = true;
+        triggerNonce = self.TurnStartingTrigger.Add((_) => {
+            // Reducing by -1 adds a stack each turn, so this status keeps growing.
+            self.ReduceStatus(status, -1);
+        });
+    }
+    public override void Detach(RuntimeBattleUnit self) {
+        self.unquenchable = false;
+        self.TurnStartingTrigger.Remove(triggerNonce);
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Modifier applied to wish values.
+/// </summary>
+[Serializable]
+public class WishUnitModifier : AbstractUnitModifier
+{
+}
