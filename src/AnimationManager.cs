@@ -1,9 +1,7 @@
 using System;
 using DG.Tweening;
-using Entities.Data.State;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityLogHandling;
 
 /// <summary>
 /// Routes card and unit animations, records unit effects while a caster acts, and counts nested

@@ -89,7 +89,7 @@ public class BattleCardManager : MonoBehaviour
         ErrorContext.Log($"SpawnCreatedCard: {config.guid} -> {pile}");
         // Created cards always carry the created modifier, and Attacks also get liquefy-for-turn
         // while the player has liquefyAttacks.
-        var runtimeCard = new RuntimeCard(config, created: true);
+        var runtimeCard = new RuntimeCard(config);
         var createdCardModifier = AssetRegistry.Instance.createdCardModifier;
         runtimeCard.AddModifier(createdCardModifier);
         if (addMoment)
@@ -168,7 +168,7 @@ public class BattleCardManager : MonoBehaviour
     {
         // Triggers fire before the discard moves into the draw pile, so handlers see the discard
         // pile still full.
-        RestartingDrawTrigger.Inject(new());
+        UnitTriggers.Inject(RestartingDrawTrigger, new RestartingDrawTriggerArgs());
         battleManager.runData.triggers.Fire(new RestartingDrawTriggerArgs());
         // Counted before Clear, since the animation needs the number of cards moved.
         int cardsShuffled = discardPile.cards.Count;
@@ -240,7 +240,7 @@ public class BattleCardManager : MonoBehaviour
             card.runtimeCard.AddModifier(AssetRegistry.Instance.wishCardModifier);
             FireCardCreatedTrigger(card);
         }
-        WishingCardsTrigger.Inject(new());
+        UnitTriggers.Inject(WishingCardsTrigger, new WishingCardsTriggerArgs());
         battleManager.runData.triggers.Fire(new WishingCardsTriggerArgs());
     }
 
@@ -274,8 +274,8 @@ public class BattleCardManager : MonoBehaviour
         Action onComplete = () =>
         {
             CombatLog.Instance.LogFlash(cardView.runtimeCard.EffectiveTemplate.Name);
-            // Flashed cards cost no blood.
-            playerTurnManager.ResolvePlayedCard(cardView, flashSlots, payCost: false, destination);
+            // A flash is not played from hand; the blood price is only paid in Cast().
+            playerTurnManager.ResolvePlayedCard(cardView, flashSlots, fromHand: false, destination);
             
             // Chain to next flash (guard against let going and commanding re-entrancy)
             if (battleManager.runData.triggers == null) return;
@@ -309,11 +309,11 @@ public class BattleCardManager : MonoBehaviour
             cardAnimator.AnimateFlashChoiceCard(
                 cardView, drawPile.transform, targeting.transform, destTransform,
                 flashChoice, flashChoice.selectedBranch, onComplete,
-                consumedVisual: consumedVisual);
+                isConsumed: consumedVisual);
         else
             cardAnimator.AnimateFlashCard(
                 cardView, drawPile.transform, targeting.transform, destTransform, onComplete,
-                consumedVisual: consumedVisual);
+                isConsumed: consumedVisual);
     }
 
     /// <summary>
@@ -374,7 +374,7 @@ public class BattleCardManager : MonoBehaviour
         handLayout.UpdateCardPositions();
 
         card.transform.SetParent(targeting.transform);
-        card.SetPosition(Vector3.zero, Quaternion.identity);
+        card.SetPosition(Vector3.zero, Quaternion.identity, true);
     }
 
     public void UnplayCard()

@@ -13,7 +13,7 @@ public class BattleUnitSelector : AbstractHighlightSelector
 
         // Only the first enemy is used; with an empty enemies list this indexing throws rather
         // than returning null.
-        BattleUnit unit = isEnemy ? bm.unitManager.enemies[0] : bm.unitManager.player;
+        RuntimeBattleUnit unit = isEnemy ? bm.unitManager.enemies[0] : bm.unitManager.player;
         return unit.view.GetComponent<RectTransform>();
     }
 

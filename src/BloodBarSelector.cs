@@ -12,7 +12,7 @@ public class BloodBarSelector : AbstractHighlightSelector
             return null;
 
         // Only the first enemy is used; an empty enemies list throws here.
-        BattleUnit unit = isEnemy ? bm.unitManager.enemies[0] : bm.unitManager.player;
+        RuntimeBattleUnit unit = isEnemy ? bm.unitManager.enemies[0] : bm.unitManager.player;
         return unit.view.bloodBar.GetComponent<RectTransform>();
     }
 }

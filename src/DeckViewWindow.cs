@@ -8,17 +8,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Which kind of panel the DeckViewWindow is currently performing, which will decide how it behaves.
-/// View will only close and show the cards, Remove and Upgrade will require confirmation and multiple cards to be selected.
-/// </summary>
-public enum DeckViewMode
-{
-    View,
-    Remove,
-    Upgrade
-}
-
-/// <summary>
 /// Window responsible for spawning CardView objects corresponding to the player's deck.
 /// Will also handle interactions with the cards for selecting which to Remove or Upgrade.
 /// </summary>

@@ -19,7 +19,7 @@ public class DemoEndPanel : MonoBehaviour
         exitButton.onClick.RemoveAllListeners();
         exitButton.onClick.AddListener(() =>
         {
-            GameManager.Instance.EndRun(forceEnd: true);
+            GameManager.Instance.EndRun(victory: false, abandoned: true);
         });
 
         var ui = SharedConfig.Instance.UIStrings;

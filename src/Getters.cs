@@ -349,11 +349,11 @@ public class GetBloodPriceGetter : AbstractGetter
 
     protected override int GetValueInternal(ActionExecutionContext ctx)
     {
-        if (source == CardSource.Caster)
+        if (source == CardSource.Self)
         {
             return ctx?.PlayedCard?.GetBloodPrice() ?? 0;
         }
-        // Caster source reads the played card; without one this returns 0.
+        // Self source reads the played card; without one this returns 0.
         return 0; // Can't get blood price without knowing which card
     }
 
@@ -365,7 +365,7 @@ public class GetBloodPriceGetter : AbstractGetter
 
     protected override int GetValueInternal(RuntimeCard selfCard)
     {
-        if (source == CardSource.Caster)
+        if (source == CardSource.Self)
         {
             return selfCard.GetBloodPrice();
         }
@@ -392,7 +392,7 @@ public class ModifierStackGetter : AbstractGetter
 
     protected override int GetValueInternal(ActionExecutionContext ctx)
     {
-        if (source == CardSource.Caster)
+        if (source == CardSource.Self)
             return GetStacks(ctx?.PlayedCard);
         return 0;
     }
@@ -405,7 +405,7 @@ public class ModifierStackGetter : AbstractGetter
 
     protected override int GetValueInternal(RuntimeCard selfCard)
     {
-        if (source == CardSource.Caster) return GetStacks(selfCard);
+        if (source == CardSource.Self) return GetStacks(selfCard);
         return 0;
     }
 }

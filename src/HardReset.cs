@@ -19,7 +19,7 @@ public class HardReset : HardcodedArtifact, IHandles<RestartingDrawTriggerArgs>
         // mid-loop.
         foreach (var enemy in enemies)
         {
-            enemy.TakeDamage(unitManager.player, 3);
+            enemy.TakeDamage(unitManager.player, 3, false);
         }
     }
 }

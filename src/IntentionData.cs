@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Entities.EndTriggers;
 using Entities.GenericActions;
-using Entities.StatusActions;
 using Entities.UnitActions;
 
 /// <summary>

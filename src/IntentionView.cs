@@ -1,4 +1,3 @@
-using Talrador.Config;
 using System;
 using TMPro;
 using UnityEngine;

@@ -117,7 +117,7 @@ public class MapManager : MonoBehaviour
             }
             else
             {
-                GameManager.Instance.EndRun(returnToMetaDeck: true);
+                GameManager.Instance.EndRun(victory: true);
             }
             // Returns before any views are spawned, so PositionNodes after the yield works on an
             // empty nodeViews.
@@ -900,7 +900,7 @@ public class MapManager : MonoBehaviour
     public void OpenDeckView()
     {
         // Show only metadeck during map state
-        deckViewWindow.ShowView("Deck", runData.metaDeck, onClose: null, showRareCards: true);
+        deckViewWindow.ShowView("Deck", runData.metaDeck);
     }
 
     private void HandlePendingLoad(SaveData saveData)

@@ -301,7 +301,7 @@ public class MapNodeView : HoverTooltipHandler, IPointerClickHandler
         NodeTypeMapping mapping = GetMapping(node.Type);
 
         return new TextTooltipContent(
-            header: mapping.displayName,
+            title: mapping.displayName,
             description: string.IsNullOrEmpty(mapping.description)
                 ? null
                 : mapping.description

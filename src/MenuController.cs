@@ -91,7 +91,7 @@ public class MenuController : MonoBehaviour
         // Main buttons are hidden while the class window is open and shown again only by its back
         // callback.
         classSelectionWindow.Show(
-            onClassSelected: (selectedClass, isTutorial) => GameManager.Instance.StartNewGame(selectedClass, isTutorial),
+            onStartRun: (selectedClass, isTutorial) => GameManager.Instance.StartNewGame(selectedClass, isTutorial),
             onBack: () => mainButtons.SetActive(true)
         );
     }

@@ -127,6 +127,7 @@ public class PlayerSettingsManager
 
     private void ApplyDisplaySettings()
     {
+        LocalizationSettings.Current = (Language)settings.language;
         FullScreenMode mode;
         if (!WindowModes.TryGetValue(settings.windowMode, out mode))
             mode = FullScreenMode.ExclusiveFullScreen;

@@ -338,7 +338,7 @@ public class PlayerTurnManager : MonoBehaviour
         UnitTriggers.Inject(unitManager.player.CardFinishedPlayingTrigger, finished);
         runData.triggers.Fire(finished);
 
-        anim.StopRecordingAndPlay();
+        anim.StopRecordingAndPlay(false);
 
         // Apply post-play keyword effects (Sealing makes other non-Sealing cards unplayable)
         KeywordFlags keywords = runtimeCard.GetKeywordFlags();
@@ -374,7 +374,7 @@ public class PlayerTurnManager : MonoBehaviour
             battleManager.runData.RemoveCard(runtimeCard);
         }
 
-        cardManager.FinishPlayCard(card, destination, fromHand, animate: true);
+        cardManager.FinishPlayCard(card, destination, fromHand);
     }
     
     public void Cast()
@@ -474,7 +474,7 @@ public class PlayerTurnManager : MonoBehaviour
         }
 
         // Animate discarding to pile, then start enemy turn
-        battleManager.animationManager.cardAnimator.AnimateCardsToPile(discardInfos, cardManager.discardPile.transform, animateInHand: true, onComplete: () =>
+        battleManager.animationManager.cardAnimator.AnimateCardsToPile(discardInfos, cardManager.discardPile.transform, onComplete: () =>
         {
             battleManager.phase = BattlePhase.EnemyTurn;
             battleManager.NextTurn();

@@ -18,7 +18,7 @@ public class ResonanceSpool : HardcodedArtifact, IHandles<TurnStartingTriggerArg
             // loop.
             foreach (var enemy in enemies)
             {
-                enemy.TakeDamage(unitManager.player, 1);
+                enemy.TakeDamage(unitManager.player, 1, false);
             }
         });
     }

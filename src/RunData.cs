@@ -290,8 +290,8 @@ public class RunData : ScriptableObject
         foreach (RuntimeArtifact art in artifacts)
         {
             art.template.hardcodedArtifact.artifactInstance = art;
-            // fromShop is false here, unlike AddArtifact and ReplaceArtifact, which pass true.
-            art.template.hardcodedArtifact.OnAcquired(this, fromShop: false);
+            // isNewAcquisition is false here, unlike AddArtifact and ReplaceArtifact, which pass true.
+            art.template.hardcodedArtifact.OnAcquired(this, isNewAcquisition: false);
         }
     }
 
@@ -410,7 +410,7 @@ public class RunData : ScriptableObject
         artifacts.Add(instance);
         // The instance is added to the list before OnAcquired runs, so the hook already finds it
         // in artifacts.
-        instance.template.hardcodedArtifact.OnAcquired(this, fromShop: true);
+        instance.template.hardcodedArtifact.OnAcquired(this, isNewAcquisition: true);
         OnArtifactsChanged?.Invoke();
     }
 
@@ -441,7 +441,7 @@ public class RunData : ScriptableObject
         oldInstance.DestroyView();
         var newInstance = new RuntimeArtifact(newArtifact);
         artifacts[idx] = newInstance;
-        newInstance.template.hardcodedArtifact.OnAcquired(this, fromShop: true);
+        newInstance.template.hardcodedArtifact.OnAcquired(this, isNewAcquisition: true);
         OnArtifactsChanged?.Invoke();
         return newInstance;
     }

@@ -10,9 +10,9 @@ public static class RunStatsReporter
     {
         // A missing config or blank URL logs an error and sends nothing; the null-conditional
         // keeps the log line from throwing when the config itself is null.
-        if (debugConfig == null || string.IsNullOrWhiteSpace(debugConfig.runStatsUrl))
+        if (debugConfig == null || string.IsNullOrWhiteSpace(debugConfig.StatsEndpointUrl))
         {
-            Debug.LogError($"Could not find run stats endpoint URL: {debugConfig?.runStatsUrl}");
+            Debug.LogError($"Could not find run stats endpoint URL: {debugConfig?.StatsEndpointUrl}");
             yield break;
         }
         if (record == null)
@@ -26,13 +26,13 @@ public static class RunStatsReporter
         string json = JsonUtility.ToJson(record);
         byte[] body = Encoding.UTF8.GetBytes(json);
 
-        using UnityWebRequest req = UnityWebRequest.Put(debugConfig.runStatsUrl, body);
+        using UnityWebRequest req = UnityWebRequest.Put(debugConfig.StatsEndpointUrl, body);
         req.method = UnityWebRequest.kHttpVerbPOST;
         req.SetRequestHeader("Content-Type", "application/json");
 
         // The Authorization header is added only when a token is set.
-        if (!string.IsNullOrWhiteSpace(debugConfig.reporterToken))
-            req.SetRequestHeader("Authorization", "Bearer " + debugConfig.reporterToken);
+        if (!string.IsNullOrWhiteSpace(debugConfig.StatsApiKey))
+            req.SetRequestHeader("Authorization", "Bearer " + debugConfig.StatsApiKey);
 
         // Timeout is in seconds; a failed or timed-out upload is only logged and never retried.
         req.timeout = 15;

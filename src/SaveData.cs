@@ -2,32 +2,6 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Serializable snapshot of the full game state for save/load persistence.
-/// </summary>
-[Serializable]
-public class SaveData
-{
-    public GameState gameState;
-    /// <summary>
-    /// Snapshot data applied onto a fresh RunData copy when the save is loaded.
-    /// </summary>
-    public RunDataSnapshot runData;
-
-    public int seed;
-    /// <summary>
-    /// Per-stream RNG call counts, replayed after reseeding so each stream resumes where it was
-    /// saved.
-    /// </summary>
-    public long rngMapCalls;
-
-    public long rngBattleCalls;
-
-    public long rngShopCalls;
-
-    public long rngEventsCalls;
-}
-
-/// <summary>
 /// Experience progress of a character class.
 /// </summary>
 [Serializable]
@@ -56,13 +30,6 @@ public class ClassProgress : IProgressible
         experience += amount;
     }
 }
-
-public interface IProgressible
-    {
-        int Experience { get; set; }
-        int BaseExperience { get; }
-        int Level { get; }
-    }
 
     public static class ProgressibleExtensions
     {

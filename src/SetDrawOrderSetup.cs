@@ -35,6 +35,6 @@ public class SetDrawOrderSetup : AbstractBattleSetup
 
         // Add cards to the end in reverse, so the first element ends up at the end (drawn first)
         for (int i = drawOrder.Length - 1; i >= 0; i--)
-            pile.Add(removed[i], toTop: true);
+            pile.Add(removed[i]);
     }
 }

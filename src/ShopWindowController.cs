@@ -302,13 +302,13 @@ public class ShopWindowController : MonoBehaviour, IPointerClickHandler
                 foreach (RuntimeCard card in selectedCards)
                     runData.RemoveCard(card);
             },
-            onBack: () =>
+            onCompleted: () =>
             {
                 UpdateCardRemovalPrice();
                 UpdateAffordability();
                 SaveShopState();
             },
-            skipConfirmation: true);
+            allowCancel: true);
     }
 
     void OnCardUpgradeClicked()
@@ -340,13 +340,13 @@ public class ShopWindowController : MonoBehaviour, IPointerClickHandler
                 foreach (RuntimeCard card in selectedCards)
                     runData.UpgradeCard(card);
             },
-            onBack: () =>
+            onCompleted: () =>
             {
                 UpdateCardUpgradePrice();
                 UpdateAffordability();
                 SaveShopState();
             },
-            skipConfirmation: true);
+            allowCancel: true);
     }
 
     public int GetCardRemovalPrice()

@@ -1,8 +1,9 @@
 /// <summary>
-/// Specific slots use a set item; Random slots pick one instead.
+/// Specific slots use a set item; Random slots pick one instead; Empty slots hold none.
 /// </summary>
 public enum SlotKind
 {
     Specific,
-    Random
+    Random,
+    Empty
 }

@@ -1,4 +1,3 @@
-using Entities.StatusActions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,7 +9,7 @@ public class StatusIconButtonLogic : MonoBehaviour
 {
     [SerializeField] private Image targetIconImage;
 
-    public void SetStatusIconSprite(Entities.StatusActions.Status status)
+    public void SetStatusIconSprite(Status status)
     {
         if (targetIconImage != null)
         {

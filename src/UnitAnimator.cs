@@ -4,16 +4,6 @@ using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// One number and effect to show on a target when its beat plays.
-/// </summary>
-struct BufferedEffect
-{
-    public BattleUnitView target;
-    public int amount;
-    public DamageNumberType type;
-}
-
-/// <summary>
 /// Effects shown together during one spring of the caster. stateSnapshots keeps one (blood, shield)
 /// pair per view, the last one recorded in the beat.
 /// </summary>

@@ -1,5 +1,3 @@
-using Triggers;
-
 namespace Artifacts
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using Triggers;
 using UnityEngine;
 
 namespace Artifacts
@@ -18,7 +17,7 @@ namespace Artifacts
                 return;
 
             Trigger();
-            args.attacker.TakeDamage(unitManager.player, 3);
+            args.attacker.TakeDamage(unitManager.player, 3, false);
         }
     }
 }

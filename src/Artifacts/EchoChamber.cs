@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Triggers;
 using UnityEngine;
 
 namespace Artifacts

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Triggers;
 using UnityEngine;
 
 namespace Artifacts
@@ -41,7 +40,7 @@ namespace Artifacts
             // Tags the damage source before TakeDamage so the self-damage is attributed to this
             // artifact.
             unitManager.player.lastDamageSource = new DamageSource(DamageCategory.Artifact, artifact.Name);
-            unitManager.player.TakeDamage(unitManager.player, stacks);
+            unitManager.player.TakeDamage(unitManager.player, stacks, false);
 
             // Cleared each turn, so the streak never carries into the next turn.
             stacks = 0;

@@ -1,4 +1,3 @@
-using Triggers;
 using UnityEngine;
 
 namespace Artifacts

@@ -1,5 +1,4 @@
 using System.Linq;
-using Triggers;
 
 namespace Artifacts
 {
@@ -17,7 +16,7 @@ namespace Artifacts
             battleManager.playerTurnManager.AddContinuation(() =>
             {
                 var candidates = AssetLookup.Statuses
-                    .Where(s => s.Type == StatusType.Positive && !s.isSpecial)
+                    .Where(s => s.Type == StatusType.Buff && !s.isSpecial)
                     .ToArray();
                 // With no matching status, it does nothing and doesn't fire.
                 if (candidates.Length == 0)

@@ -1,5 +1,4 @@
 using System;
-using Triggers;
 using UnityEngine;
 
 namespace Artifacts

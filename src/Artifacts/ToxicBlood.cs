@@ -1,5 +1,3 @@
-using Triggers;
-
 namespace Artifacts
 {
     /// <summary>
@@ -15,7 +13,7 @@ namespace Artifacts
             var index = RNGManager.Instance.Battle.Next(0, enemies.Count);
             var target = enemies[index];
             Trigger();
-            target.TakeDamage(unitManager.player, args.amount);
+            target.TakeDamage(unitManager.player, args.amount, false);
         }
     }
 }

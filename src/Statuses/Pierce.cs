@@ -12,7 +12,7 @@ public class Pierce : HardcodedStatus {
         if (self.template.isEnemy) {
             // Enemies use up a stack only on turns whose intention is an attack.
             triggerNonce = self.TurnEndingTrigger.Add((_) => {
-                if (self.enemy.CurrentIntention.PrimaryKind == CardType.Attack) {
+                if (self.enemy.CurrentIntention.PrimaryKind == EnemyIntentionKind.Attack) {
                     self.ReduceStatus(status, 1);
                 }
             });

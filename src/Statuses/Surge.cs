@@ -20,7 +20,7 @@ public class Surge : HardcodedStatus {
             triggerNonce = self.TurnEndingTrigger.Add((_) => {
                 // Enemies lose all Surge at the end of an attacking turn; on non-attack turns it
                 // is kept.
-                if (self.enemy.CurrentIntention.PrimaryKind == CardType.Attack) {
+                if (self.enemy.CurrentIntention.PrimaryKind == EnemyIntentionKind.Attack) {
                     self.RemoveStatus(status);
                 }
             });

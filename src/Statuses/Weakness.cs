@@ -20,7 +20,7 @@ public class Weakness : HardcodedStatus {
         if (self.template.isEnemy) {
             triggerNonce = self.TurnEndingTrigger.Add((_) => {
                 // Enemies lose all Weakness after a turn whose intention is an attack.
-                if (self.enemy.CurrentIntention.PrimaryKind == CardType.Attack) {
+                if (self.enemy.CurrentIntention.PrimaryKind == EnemyIntentionKind.Attack) {
                     self.RemoveStatus(status);
                 }
             });

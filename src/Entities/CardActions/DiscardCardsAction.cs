@@ -33,7 +33,7 @@ namespace Entities.CardActions
             if (cardInfos.Count > 0)
             {
                 ctx.BattleManager.animationManager.cardAnimator.AnimateCardsToPile(
-                    cardInfos, ctx.CardManager.discardPile.transform, instant: false);
+                    cardInfos, ctx.CardManager.discardPile.transform);
             }
 
             // Written even when zero, so later actions see a fresh count rather than a stale one.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Entities.ExtraActions;
 using UnityEngine;
 
 namespace Entities.MapEvents

@@ -1,0 +1,24 @@
+using System;
+
+// The console player: boots the game, prints the screen, then reads commands from stdin
+// (click PATH, hover PATH, key KEYCODE, wait SECONDS, screen, quit) and prints the screen after each.
+GameHost.Start();
+Console.Write(GameHost.Screen());
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+    Console.WriteLine("> " + line);
+    bool go;
+    try
+    {
+        go = GameHost.Execute(line);
+    }
+    catch (Exception e)
+    {
+        Console.WriteLine("error: " + e.Message);
+        continue;
+    }
+    if (!go)
+        break;
+    Console.Write(GameHost.Screen());
+}

@@ -1,0 +1,15 @@
+// A stand-in for the Unity engine (not the engine): per-element layout sizes (inert).
+namespace UnityEngine.UI
+{
+    /// <summary>Layout size hints of one element; kept, not applied.</summary>
+    public class LayoutElement : MonoBehaviour
+    {
+        [SerializeField] private float m_PreferredWidth = -1f;
+        [SerializeField] private float m_PreferredHeight = -1f;
+
+        /// <summary>Preferred width (-1: unset).</summary>
+        public float preferredWidth { get => m_PreferredWidth; set => m_PreferredWidth = value; }
+        /// <summary>Preferred height (-1: unset).</summary>
+        public float preferredHeight { get => m_PreferredHeight; set => m_PreferredHeight = value; }
+    }
+}

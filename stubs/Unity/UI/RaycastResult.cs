@@ -1,0 +1,12 @@
+// A stand-in for the Unity engine (not the engine): one UI raycast hit.
+namespace UnityEngine.EventSystems
+{
+    /// <summary>A raycast hit.</summary>
+    public struct RaycastResult
+    {
+        /// <summary>The object hit.</summary>
+        public GameObject gameObject;
+        /// <summary>The screen position of the ray.</summary>
+        public Vector2 screenPosition;
+    }
+}
