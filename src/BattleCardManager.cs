@@ -89,7 +89,7 @@ public class BattleCardManager : MonoBehaviour
         ErrorContext.Log($"SpawnCreatedCard: {config.guid} -> {pile}");
         // Created cards always carry the created modifier, and Attacks also get liquefy-for-turn
         // while the player has liquefyAttacks.
-        var runtimeCard = new RuntimeCard(config);
+        var runtimeCard = new RuntimeCard(config, true);
         var createdCardModifier = AssetRegistry.Instance.createdCardModifier;
         runtimeCard.AddModifier(createdCardModifier);
         if (addMoment)

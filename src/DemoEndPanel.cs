@@ -11,6 +11,8 @@ public class DemoEndPanel : MonoBehaviour
     /// </summary>
     public void Show()
     {
+        // Shown first: the child texts below are found only on active objects.
+        gameObject.SetActive(true);
         // Relies on children named Window and ExitButton; Find returns null if either is renamed.
         var window = transform.Find("Window");
         var exitButton = window.Find("ExitButton").GetComponent<Button>();
@@ -32,8 +34,5 @@ public class DemoEndPanel : MonoBehaviour
 
         var btnText = exitButton.GetComponentInChildren<TMPro.TMP_Text>();
         btnText.SetLocalized(ui.ExitButtonText);
-
-
-        gameObject.SetActive(true);
     }
 }

@@ -10,7 +10,8 @@ namespace UnityEngine.Networking
 
         internal UnityWebRequestAsyncOperation(Task task) => this.task = task;
 
-        /// <summary>True once the answer or the error is in.</summary>
-        public override bool isDone => task.IsCompleted;
+        /// <summary>True once the answer or the error is in. While the request runs, each poll waits up to one
+        /// frame's worth of real time (16 ms), so simulated frames cannot outrun the network and the timeout.</summary>
+        public override bool isDone => task.Wait(16);
     }
 }
