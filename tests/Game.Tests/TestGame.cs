@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Gives each test a fresh game: a new save folder, a reset engine and reset game statics (the
+/// lazy singletons and asset caches), then boots as the host does.
+/// </summary>
+public static class TestGame
+{
+    /// <summary>
+    /// Resets everything and returns the test's own persistentDataPath folder.
+    /// </summary>
+    public static string Reset()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
+        Player.Reset();
+        foreach (var type in typeof(GameManager).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters)
+                continue;
+            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly)
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+        }
+        return dir;
+    }
+
+    /// <summary>
+    /// A fresh game booted to the main menu, as the host starts it.
+    /// </summary>
+    public static string Start()
+    {
+        string dir = Reset();
+        GameHost.Start();
+        return dir;
+    }
+
+    /// <summary>
+    /// Runs host commands (one per line) and returns the screen after them.
+    /// </summary>
+    public static string Do(params string[] commands)
+    {
+        foreach (var command in commands)
+            GameHost.Execute(command);
+        return GameHost.Screen();
+    }
+}
