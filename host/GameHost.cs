@@ -69,7 +69,7 @@ public static class GameHost
     public static void Click(string path)
     {
         var target = Find(path) ?? throw new ArgumentException($"no active object at {path}");
-        var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = target.transform.position };
+        var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = target.transform.position, pointerCurrentRaycast = new RaycastResult { gameObject = target } };
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
     }
 
@@ -112,7 +112,7 @@ public static class GameHost
     }
 
     /// <summary>
-    /// The screen: one line per active object that shows text or takes a click, with its path.
+    /// The screen: one line per active object that shows text, a picture or takes a click, with its path.
     /// Objects that take a click are marked [*], those that don't take it now [-].
     /// </summary>
     public static string Screen()
@@ -133,6 +133,9 @@ public static class GameHost
             var text = go.GetComponent<TMP_Text>();
             if (text != null && text.enabled && !string.IsNullOrWhiteSpace(text.text))
                 parts.Add("\"" + text.text.Replace("\n", " / ") + "\"");
+            var image = go.GetComponent<Image>();
+            if (image != null && image.sprite != null)
+                parts.Add("{" + image.sprite.name + "}");
             var toggle = go.GetComponent<Toggle>();
             if (toggle != null)
                 parts.Add(toggle.isOn ? "(on)" : "(off)");

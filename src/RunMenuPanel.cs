@@ -40,7 +40,6 @@ public class RunMenuPanel : MonoBehaviour
         // Placed right after this button among its siblings so the overlay draws above it.
         overlay = Instantiate(PrefabRegistry.Instance.runMenuOverlay, transform.parent);
         overlay.transform.SetSiblingIndex(transform.GetSiblingIndex() + 1);
-        overlay.SetActive(false);
 
         // These child paths must match the overlay prefab, or Find returns null and setup throws.
         Button backgroundButton = overlay.transform.Find("Background").GetComponent<Button>();
@@ -58,6 +57,8 @@ public class RunMenuPanel : MonoBehaviour
         settingsButton.GetComponentInChildren<TMP_Text>().SetLocalized(strings.SettingsText);
         saveAndBackButton.GetComponentInChildren<TMP_Text>().SetLocalized(strings.SaveAndBackButtonText);
         abandonRunButton.GetComponentInChildren<TMP_Text>().SetLocalized(strings.AbandonRunButtonText);
+        // Hidden only after the labels are set: hidden children are not found.
+        overlay.SetActive(false);
     }
 
     public void OpenMenu()

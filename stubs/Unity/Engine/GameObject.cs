@@ -16,6 +16,8 @@ namespace UnityEngine
         /// <summary>True for a registered prefab asset (and a clone under construction): never active, no messages.</summary>
         internal bool isAsset;
         internal bool dontDestroy;
+        /// <summary>Types whose required components are being added, so mutual requirements end.</summary>
+        private readonly HashSet<Type> requiring = new();
 
         /// <summary>Creates a live GameObject with a Transform and the given components.</summary>
         public GameObject(string name, params Type[] components) : this(name, false)
@@ -56,8 +58,10 @@ namespace UnityEngine
         /// <summary>Adds a component; Awake and OnEnable run at once when the object is active in the hierarchy.</summary>
         public Component AddComponent(Type componentType)
         {
+            requiring.Add(componentType);
             foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+                if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null && !requiring.Contains(r.m_Type0)) AddComponent(r.m_Type0);
+            requiring.Remove(componentType);
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
                 MakeRectTransform();
