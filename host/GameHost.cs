@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -64,27 +65,46 @@ public static class GameHost
     }
 
     /// <summary>
-    /// Clicks the active object at PATH, as a pointer click delivered to its handlers.
+    /// Clicks the active object at PATH as a mouse does: the pointer moves onto it, the button goes
+    /// down for a frame, then the click goes to the first handler up from the object.
     /// </summary>
     public static void Click(string path)
     {
-        var target = Find(path) ?? throw new ArgumentException($"no active object at {path}");
-        var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = target.transform.position, pointerCurrentRaycast = new RaycastResult { gameObject = target } };
-        ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+        var target = Hover(path);
+        Input.SimulateMouseButtonDown(0);
+        Player.RunFrame();
+        var data = Pointer(target);
+        data.button = PointerEventData.InputButton.Left;
+        data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+        ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
     }
 
     /// <summary>
     /// Moves the pointer onto the active object at PATH (leaving the one it was on).
     /// </summary>
-    public static void Hover(string path)
+    public static GameObject Hover(string path)
     {
         var target = Find(path) ?? throw new ArgumentException($"no active object at {path}");
-        var data = new PointerEventData(EventSystem.current) { position = target.transform.position };
-        if (hovered != null)
-            ExecuteEvents.Execute(hovered, data, ExecuteEvents.pointerExitHandler);
-        hovered = target;
-        Input.SetMousePosition(target.transform.position);
-        ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
+        if (hovered != target)
+        {
+            if (hovered != null)
+                ExecuteEvents.ExecuteHierarchy(hovered, Pointer(target), ExecuteEvents.pointerExitHandler);
+            hovered = target;
+            Input.SetMousePosition(Pointer(target).position);
+            var data = Pointer(target);
+            data.pointerEnter = target;
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerEnterHandler);
+        }
+        return target;
+    }
+
+    /// <summary>
+    /// A pointer at the centre of the object.
+    /// </summary>
+    static PointerEventData Pointer(GameObject target)
+    {
+        var center = target.transform is RectTransform rect ? rect.TransformPoint(rect.rect.center) : target.transform.position;
+        return new PointerEventData(EventSystem.current) { position = center };
     }
 
     /// <summary>
@@ -132,7 +152,7 @@ public static class GameHost
         {
             var text = go.GetComponent<TMP_Text>();
             if (text != null && text.enabled && !string.IsNullOrWhiteSpace(text.text))
-                parts.Add("\"" + text.text.Replace("\n", " / ") + "\"");
+                parts.Add("\"" + Regex.Replace(text.text, "<[^>]+>", "").Replace("\n", " / ") + "\"");
             var image = go.GetComponent<Image>();
             if (image != null && image.sprite != null)
                 parts.Add("{" + image.sprite.name + "}");
