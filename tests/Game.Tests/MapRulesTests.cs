@@ -18,4 +18,33 @@ public class MapRulesTests
 
         Assert.Single(node.LeadsTo);
     }
+
+    [Fact]
+    public void GeneratedFloorIsConnectedEndsInBossAndRepeatsWithSeed()
+    {
+        TestGame.Start();
+        GameConfig config = GameManager.Instance.Config;
+        MapGenerationConfig mapConfig = config.Battle.MapGenerationConfig;
+
+        Map map = new MapGenerator(config, 42).GenerateMap(2);
+
+        Assert.Equal(mapConfig.LayersPerFloor + 3, map.Layers.Count);
+        Assert.All(map.Layers[mapConfig.RewardLayer], n => Assert.Equal(NodeType.Reward, n.Type));
+        Assert.Equal((NodeType.Start, NodeType.Boss), (map.StartNode.Type, map.FinishNode.Type));
+        Assert.Same(map.FinishNode, map.Layers[^1].Single());
+        var reached = new HashSet<MapNode> { map.StartNode };
+        var queue = new Queue<MapNode>(reached);
+        while (queue.Count > 0)
+            foreach (MapNode next in queue.Dequeue().LeadsTo.Where(reached.Add))
+                queue.Enqueue(next);
+        Assert.Equal(map.Layers.Sum(l => l.Count), reached.Count);
+        Assert.All(map.Layers.SkipLast(1).SelectMany(l => l), n => Assert.NotEmpty(n.LeadsTo));
+        Assert.Equal(Describe(map), Describe(new MapGenerator(config, 42).GenerateMap(2)));
+    }
+
+    static string Describe(Map map)
+    {
+        return string.Join(" ", map.Layers.SelectMany(l => l)
+            .Select(n => $"{n.Layer}.{n.Row}:{n.Type}>{string.Join(",", n.LeadsTo.Select(x => x.Row))}"));
+    }
 }

@@ -14,52 +14,44 @@ public class SaveRulesTests
     {
         TestGame.Reset();
         Card strike = AssetLookup.GetCard("Strike");
-        CardModifier sharp = AssetLookup.CardModifiers[0];
+        CardModifier modifier = AssetLookup.CardModifiers[0];
         var card = new RuntimeCard(strike) { id = 7 };
-        card.modifiers.Add(new RuntimeCardModifier(sharp) { stacks = 3 });
+        card.modifiers.Add(new RuntimeCardModifier(modifier) { stacks = 3 });
 
         RuntimeCard copy = runtimeCardSaveData.FromRuntimeCard(card).ToRuntimeCard();
 
         Assert.Equal(7, copy.id);
         Assert.Same(strike, copy.template);
-        Assert.Same(sharp, copy.modifiers.Single().template);
+        Assert.Same(modifier, copy.modifiers.Single().template);
         Assert.Equal(3, copy.modifiers.Single().stacks);
     }
 
-    // Written against RunData and SaveManager directly: the game cannot start yet (no data assets).
     [Fact]
-    public void SavedRunLoadsBackWithFloorBloodDeckAndMap()
+    public void ContinuedRunKeepsFloorBloodDeckAndMap()
     {
-        TestGame.Reset();
-        Card strike = AssetLookup.GetCard("Strike");
-        RuntimeCard.ResetIdCounter();
-        var run = ScriptableObject.CreateInstance<RunData>();
+        TestGame.Start();
+        GameManager game = GameManager.Instance;
+        game.StartNewGame(AssetLookup.GetCharacterClass("Wrath"));
+        Player.RunUntilIdle();
+        RunData run = game.runData;
         run.currentFloor = 2;
         run.currentBlood = 40;
-        run.maximumBlood = 90;
-        run.metaDeck = new List<RuntimeCard> { new RuntimeCard(strike), new RuntimeCard(strike) };
-        run.artifacts = new List<RuntimeArtifact>();
-        var start = new MapNode { Type = NodeType.Start, Visited = true };
-        var fight = new MapNode { Type = NodeType.Battle, Layer = 1, Row = 2 };
-        var boss = new MapNode { Type = NodeType.Boss, Layer = 2 };
-        start.AddConnection(fight);
-        fight.AddConnection(boss);
-        run.currentMap = new Map(3);
-        run.currentMap.Initialize(new List<List<MapNode>> { new() { start }, new() { fight }, new() { boss } }, start, boss);
-        run.currentNode = fight;
+        run.currentNode = run.currentMap.Layers[1][^1];
+        SaveManager.Instance.SaveCurrentState(GameState.MapState);
+        string deck = string.Join(" ", run.metaDeck.Select(c => c.id + c.template.name));
+        string map = Describe(run.currentMap, run.currentNode);
 
-        SaveManager.Instance.Save(new SaveData { version = SaveMigrationRunner.CurrentSaveVersion, runData = RunSaveData.FromRunData(run) });
+        // Continue copies the live run before applying the save, so the live run is spoiled first.
+        (run.currentFloor, run.currentBlood, run.currentMap, run.currentNode) = (3, 1, null, null);
+        run.metaDeck.Clear();
         RuntimeCard.ResetIdCounter();
-        var loaded = ScriptableObject.CreateInstance<RunData>();
-        SaveManager.Instance.Load().runData.ApplyToRunData(loaded);
+        game.ContinueGame();
 
-        Assert.Equal((2, 40, 90), (loaded.currentFloor, loaded.currentBlood, loaded.maximumBlood));
-        Assert.Equal(new[] { 1, 2 }, loaded.metaDeck.Select(c => c.id));
-        Assert.All(loaded.metaDeck, c => Assert.Same(strike, c.template));
-        Assert.Equal(3, new RuntimeCard(strike).id);
-        Assert.Equal((NodeType.Battle, 2, true), (loaded.currentNode.Type, loaded.currentNode.Row, loaded.currentMap.StartNode.Visited));
-        Assert.Same(loaded.currentMap.FinishNode, loaded.currentNode.LeadsTo.Single());
-        Assert.Equal(NodeType.Boss, loaded.currentMap.FinishNode.Type);
+        run = game.runData;
+        Assert.Equal((2, 40, 100), (run.currentFloor, run.currentBlood, run.maximumBlood));
+        Assert.Equal(deck, string.Join(" ", run.metaDeck.Select(c => c.id + c.template.name)));
+        Assert.Equal(run.metaDeck.Count + 1, new RuntimeCard(run.metaDeck[0].template).id);
+        Assert.Equal(map, Describe(run.currentMap, run.currentNode));
     }
 
     [Fact]
@@ -117,5 +109,11 @@ public class SaveRulesTests
 
         PlayerSettings settings = PlayerSettingsManager.Instance.Settings;
         Assert.Equal((3, 40, 2, 0), (settings.version, settings.musicVolume, settings.windowMode, settings.language));
+    }
+
+    static string Describe(Map map, MapNode at)
+    {
+        return $"at {at.Layer}.{at.Row} " + string.Join(" ", map.Layers.SelectMany(l => l)
+            .Select(n => $"{n.Layer}.{n.Row}:{n.Type}:{n.Visited}>{string.Join(",", n.LeadsTo.Select(x => x.Row))}"));
     }
 }

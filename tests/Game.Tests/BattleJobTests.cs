@@ -1,0 +1,241 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The battle jobs played through the screen as the host does: entering a battle, a player turn,
+/// enemy intentions, statuses, losing, rewards, artifacts, continuing mid-battle and the tutorial.
+/// </summary>
+public class BattleJobTests
+{
+    const string Ghoul = "Canvas/Units/Enemies/Ghoul";
+    const string Player = "Canvas/Units/PlayerSide/Player";
+
+    static RunData Run => GameManager.Instance.runData;
+
+    /// <summary>
+    /// Boots to the menu and starts a run, with the tutorial toggle on or off.
+    /// </summary>
+    static void NewRun(bool tutorial = false)
+    {
+        TestGame.Start();
+        TestGame.Do("click Canvas/Menu/DemoIntro/OkButton", "click Canvas/Menu/MainMenu/MainButtons/PlayButton");
+        if (!tutorial)
+            TestGame.Do("click Canvas/Menu/MainMenu/ClassSelection/TutorialToggle");
+        TestGame.Do("click Canvas/Menu/MainMenu/ClassSelection/StartButton");
+    }
+
+    /// <summary>
+    /// Starts a run and clicks its first battle node; the run's pending preset (as an event sets
+    /// it) picks the enemies when one is named, and the tutorial's draw-order setup puts Hex,
+    /// Strike and Defend in the first hand.
+    /// </summary>
+    static string EnterBattle(string preset = "Ghoul")
+    {
+        NewRun();
+        if (preset != null)
+        {
+            Run.pendingBattlePreset = Resources.Load<BattlePreset>("Presets/" + preset);
+            Run.tutorialHooks = new TutorialHooks();
+            var order = new[] { "Hex", "Strike", "Defend" }.Select(AssetLookup.GetCard).ToArray();
+            new SetDrawOrderSetup { drawOrder = order }.Setup(Run.tutorialHooks, Run);
+        }
+        return TestGame.Do("click " + FirstNode("Battle"));
+    }
+
+    static string FirstNode(string type)
+    {
+        return Regex.Match(GameHost.Screen(), @"(\S+)/Icon  \{" + type + @"\}").Groups[1].Value;
+    }
+
+    /// <summary>
+    /// Plays a hand card found by its name: on the enemy at TARGET, or in the play space.
+    /// </summary>
+    static string Play(string card, string target = null)
+    {
+        var cards = GameHost.Find("Canvas/Battle/Hand/Cards").transform;
+        var hand = Enumerable.Range(0, cards.childCount).Select(i => cards.GetChild(i).gameObject)
+            .Where(g => g.activeInHierarchy && g.name == "Card(Clone)").ToList();
+        int index = hand.FindIndex(g => g.transform.Find("Name").GetComponent<TMP_Text>().text == card);
+        Assert.True(index >= 0, card + " is not in hand");
+        TestGame.Do($"click Canvas/Battle/Hand/Cards/Card(Clone)#{index + 1}");
+        return TestGame.Do("click " + (target ?? "Canvas/Battle/ClickPlaySpace"));
+    }
+
+    static string Text(string path)
+    {
+        return GameHost.Find(path)?.GetComponent<TMP_Text>().text;
+    }
+
+    static string[] HandNames(string screen)
+    {
+        return Regex.Matches(screen, @"Hand/Cards/Card\(Clone\)(?:#\d+)?/Name  ""([^""]+)""").Select(m => m.Groups[1].Value).ToArray();
+    }
+
+    static string EndTurn()
+    {
+        return TestGame.Do("click Canvas/Battle/EndTurnButton", "wait 2");
+    }
+
+    [Fact]
+    public void EnteringABattleShowsThePresetsEnemiesAHandAndTheEnvironment()
+    {
+        string screen = EnterBattle(preset: null);
+
+        MapHistoryEntry entry = Run.mapHistory.Last();
+        var preset = Resources.Load<BattlePreset>("Presets/" + entry.preset);
+        var allowed = preset.GetActiveSlots().SelectMany(s => s.kind == SlotKind.Random ? s.pool : new() { s.specificUnit }).Select(u => u.name);
+        Assert.NotEmpty(entry.enemies);
+        Assert.All(entry.enemies, e => Assert.Contains(e, allowed));
+        Assert.All(entry.enemies, e => Assert.Contains($"Canvas/Units/Enemies/{e}/Name  \"{e}\"", screen));
+        Assert.Equal(Run.drawAmount, HandNames(screen).Length);
+        Assert.Equal((Run.metaDeck.Count - Run.drawAmount).ToString(), Text("Canvas/Battle/DrawPile/Count"));
+        Assert.Equal("100/100", Text(Player + "/BloodBar/Blood"));
+        Assert.NotNull(GameHost.Find("Canvas/Environment/" + Run.currentEnvironment.name + "(Clone)"));
+    }
+
+    [Fact]
+    public void PlayingCardsPaysBloodHitsTheTargetAndEndingTheTurnDrawsANewHand()
+    {
+        EnterBattle();
+
+        // Strike's 6 plus ToxicBlood's 1 for the blood price paid.
+        Play("Strike", Ghoul);
+        Assert.Equal("9/16", Text(Ghoul + "/BloodBar/Blood"));
+        Assert.Equal("99 / 100", Text("Canvas/Hud/Resources/Blood"));
+        Play("Defend");
+        Assert.Equal("5", Text(Player + "/Shield/Text"));
+        Assert.Equal("98/100", Text(Player + "/BloodBar/Blood"));
+        Assert.Equal("2", Text("Canvas/Battle/DiscardPile/Count"));
+
+        string screen = EndTurn();
+        Assert.Equal("97/100", Text(Player + "/BloodBar/Blood"));
+        Assert.Equal(5, HandNames(screen).Length);
+        Assert.Equal("3", Text("Canvas/Battle/DrawPile/Count"));
+        Assert.Equal("0", Text("Canvas/Battle/DiscardPile/Count"));
+        Assert.Equal(2, Object.FindFirstObjectByType<PlayerTurnManager>().turnNumber);
+    }
+
+    [Fact]
+    public void TheEnemyDoesWhatItsIntentionShows()
+    {
+        EnterBattle();
+        Assert.Equal("6", Text(Ghoul + "/Intention/Value"));
+
+        EndTurn();
+        Assert.Equal("94/100", Text(Player + "/BloodBar/Blood"));
+        Assert.Equal("4", Text(Ghoul + "/Intention/Value"));
+
+        EndTurn();
+        Assert.Equal("90/100", Text(Player + "/BloodBar/Blood"));
+        Assert.Equal("4", Text(Ghoul + "/Shield/Text"));
+        Assert.Equal("6", Text(Ghoul + "/Intention/Value"));
+    }
+
+    [Fact]
+    public void AStatusCardShowsItsStacksOnTheEnemyAndWeakensItsNextAttack()
+    {
+        EnterBattle();
+
+        Play("Hex", Ghoul);
+        Assert.Equal("Icons/Statuses/Weakness", GameHost.Find(Ghoul + "/Statuses/Status(Clone)/Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Assert.Equal("2", Text(Ghoul + "/Statuses/Status(Clone)/Stacks"));
+
+        EndTurn();
+        Assert.Equal("95/100", Text(Player + "/BloodBar/Blood"));
+        Assert.Null(GameHost.Find(Ghoul + "/Statuses/Status(Clone)"));
+    }
+
+    [Fact]
+    public void LosingABattleEndsTheRunAndReturnsToTheMenu()
+    {
+        EnterBattle();
+        SharedConfig.Instance.Debug.StatsEndpointUrl = null;
+        var player = Object.FindFirstObjectByType<BattleManager>().unitManager.player;
+        player.currentBlood = Run.currentBlood = 3;
+
+        string screen = EndTurn();
+        Assert.Contains("Canvas/Menu/MainMenu/MainButtons/PlayButton", screen);
+        Assert.DoesNotContain("ContinueButton", screen);
+        Assert.Null(SaveManager.Instance.Load());
+    }
+
+    [Fact]
+    public void WinningShowsRewardsAndThePickedCardAndShardsJoinTheRun()
+    {
+        EnterBattle();
+        int deck = Run.metaDeck.Count;
+        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 5;
+
+        string screen = Play("Strike", Ghoul);
+        Assert.Equal(3, Regex.Matches(screen, @"RewardsWindow/Panel/Cards/Card\(Clone\)#\d/Name").Count);
+        string picked = Text("Canvas/RewardsWindow/Panel/Cards/Card(Clone)#2/Name");
+        int shards = int.Parse(Text("Canvas/RewardsWindow/Panel/Shards/Amount"));
+        TestGame.Do("click Canvas/RewardsWindow/Panel/Cards/Card(Clone)#2");
+        screen = TestGame.Do("click Canvas/RewardsWindow/Panel/OkButton");
+
+        Assert.Contains("Canvas/Map/Nodes", screen);
+        Assert.Equal(deck + 1, Run.metaDeck.Count);
+        Assert.Equal(picked, Run.metaDeck.Last().template.name);
+        Assert.True(shards > 0);
+        Assert.Equal(shards, Run.bloodShards);
+        Assert.Equal((deck + 1).ToString(), Text("Canvas/Hud/DeckCount/Count"));
+    }
+
+    [Fact]
+    public void AnArtifactActsInBattle()
+    {
+        NewRun();
+        Run.AddArtifact(Resources.Load<Artifact>("Artifacts/StraightEdge"));
+        string screen = TestGame.Do("click " + FirstNode("Battle"));
+
+        Assert.Contains(Player + "/Statuses/Status(Clone)#1/Icon  {Icons/Statuses/Surge}", screen);
+        Assert.Contains(Player + "/Statuses/Status(Clone)#2/Icon  {Icons/Statuses/Endurance}", screen);
+    }
+
+    [Fact]
+    public void ContinuingMidBattleRestoresPilesBloodStatusesAndEnemies()
+    {
+        EnterBattle();
+        Play("Hex", Ghoul);
+        Play("Defend");
+        string before = BattleView(TestGame.Do("screen"));
+
+        TestGame.Do("click Canvas/RunMenuButton", "click Canvas/RunMenuOverlay(Clone)/Panel/SaveAndBackButton");
+        string screen = TestGame.Do("click Canvas/Menu/MainMenu/MainButtons/ContinueButton");
+
+        Assert.Equal(before, BattleView(screen));
+    }
+
+    /// <summary>
+    /// The units, piles and hand as shown, in an order that does not depend on the hand's layout.
+    /// </summary>
+    static string BattleView(string screen)
+    {
+        var lines = screen.Split('\n').Where(l => l.StartsWith("Canvas/Units") || l.StartsWith("Canvas/Battle/") || l.StartsWith("Canvas/Hud/Resources/Blood"));
+        return string.Join("\n", lines.Select(l => Regex.Replace(l, @"Card\(Clone\)#\d+", "Card")).OrderBy(l => l));
+    }
+
+    [Fact]
+    public void TheTutorialShowsItsTextsAndAdvancesOnClicksAndActions()
+    {
+        NewRun(tutorial: true);
+        const string Text1 = "Canvas/TutorialOverlay(Clone)/Texts/TutorialText(Clone)";
+        Assert.StartsWith("Welcome!", Text(Text1));
+
+        TestGame.Do("click Canvas/TutorialOverlay(Clone)");
+        Assert.StartsWith("Click the battle node", Text(Text1));
+
+        string screen = TestGame.Do("click " + FirstNode("Battle"));
+        Assert.StartsWith("Your hand.", Text(Text1));
+        Assert.Equal(new[] { "Duality", "Strike", "Defend", "Strike", "Defend" }, HandNames(screen));
+        Assert.Contains("EndTurnButton  [-]", screen);
+
+        TestGame.Do("click Canvas/TutorialOverlay(Clone)");
+        Assert.StartsWith("Play a card", Text(Text1));
+        Play("Defend");
+        Assert.StartsWith("When you are done, end your turn", Text(Text1));
+    }
+}
