@@ -17,18 +17,9 @@ public static class KeyLabelMap
     };
 
     /// <summary>
-    /// Raised when a label changes, so bound texts refresh.
+    /// Raised when the keyboard layout changes the labels, so bound texts refresh.
     /// </summary>
     public static event Action OnLayoutChanged;
-
-    /// <summary>
-    /// Sets the label shown for a key and notifies listeners.
-    /// </summary>
-    public static void SetLabel(string key, string label)
-    {
-        labels[key] = label;
-        OnLayoutChanged?.Invoke();
-    }
 
     /// <summary>
     /// Replaces every "{key:Name}" token in the text with the key's label.

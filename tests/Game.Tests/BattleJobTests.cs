@@ -201,12 +201,23 @@ public class BattleJobTests
         EnterBattle();
         Play("Hex", Ghoul);
         Play("Defend");
-        string before = BattleView(TestGame.Do("screen"));
+        string before = BattleView(TestGame.Do("screen")) + Piles();
 
         TestGame.Do("click Canvas/RunMenuButton", "click Canvas/RunMenuOverlay(Clone)/Panel/SaveAndBackButton");
         string screen = TestGame.Do("click Canvas/Menu/MainMenu/MainButtons/ContinueButton");
 
-        Assert.Equal(before, BattleView(screen));
+        Assert.Equal(before, BattleView(screen) + Piles());
+    }
+
+    /// <summary>
+    /// The deck ids in the draw pile (in draw order), the hand and the discard pile.
+    /// </summary>
+    static string Piles()
+    {
+        BattleCardManager cards = Object.FindFirstObjectByType<BattleManager>().cardManager;
+        var hand = cards.handLayout.cardContainer.GetComponentsInChildren<CardView>().Select(c => c.runtimeCard.id).OrderBy(i => i);
+        return string.Join(",", cards.drawPile.cards.Select(c => c.runtimeCard.id)) + "|" + string.Join(",", hand)
+            + "|" + string.Join(",", cards.discardPile.cards.Select(c => c.runtimeCard.id).OrderBy(i => i));
     }
 
     /// <summary>

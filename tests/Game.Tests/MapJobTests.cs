@@ -71,10 +71,10 @@ public class MapJobTests
         Player.RunUntilIdle();
         Log("boss", NodePath(run.currentMap.FinishNode), run.currentMap.Layers.Count.ToString(), TestGame.Do("screen"));
         Log("boss", TestGame.Do("click " + NodePath(run.currentMap.FinishNode), "wait 3"));
-        Object.FindFirstObjectByType<BattleUnitManager>().enemies[0].currentBlood = 1;
+        Object.FindFirstObjectByType<BattleUnitManager>().enemies[0].currentBlood = 5;
         string strike = HandCard("Strike");
         Log("boss", TestGame.Do("click " + strike));
-        Log("boss", TestGame.Do("click Canvas/Units/Enemies/Warden", "wait 3"));
+        Log("boss", TestGame.Do("click Canvas/Units/Enemies/Ghoul", "wait 3"));
         Log("boss", TestGame.Do("click Canvas/Battle/Rewards/Panel/OkButton", "wait 3"));
         Log("boss", run.currentFloor.ToString(), TestGame.Do("click " + NodePath(run.currentMap.Layers[1][0]), "wait 3"));
 
@@ -89,12 +89,12 @@ public class MapJobTmp
         TestGame.Do("click Canvas/Menu/DemoIntro/OkButton", "click Canvas/Menu/MainMenu/MainButtons/PlayButton",
             "click Canvas/Menu/MainMenu/ClassSelection/TutorialToggle", "click Canvas/Menu/MainMenu/ClassSelection/StartButton");
         var run = GameManager.Instance.runData;
-        run.pendingBattlePreset = Resources.Load<BattlePreset>("Presets/Warden");
+        run.pendingBattlePreset = Resources.Load<BattlePreset>("Presets/Ghoul");
         TestGame.Do("click Canvas/Map/Nodes/MapNode(Clone)#2", "wait 3");
-        Object.FindFirstObjectByType<BattleUnitManager>().enemies[0].currentBlood = 1;
+        Object.FindFirstObjectByType<BattleUnitManager>().enemies[0].currentBlood = 5;
         var cards = GameHost.Find("Canvas/Battle/Hand/Cards").transform;
         int i = 0; while (cards.GetChild(i).Find("Name").GetComponent<TMPro.TMP_Text>().text != "Strike") i++;
         TestGame.Do("click Canvas/Battle/Hand/Cards/Card(Clone)#" + (i + 1));
-        System.IO.File.WriteAllText("/tmp/mj/noreload", TestGame.Do("click Canvas/Units/Enemies/Warden", "wait 3"));
+        System.IO.File.WriteAllText("/tmp/mj/noreload", TestGame.Do("click Canvas/Units/Enemies/Ghoul", "wait 3"));
     }
 }

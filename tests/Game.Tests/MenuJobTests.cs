@@ -63,14 +63,16 @@ public class MenuJobTests
         string screen = TestGame.Do($"click {Settings}Mute/Value");
 
         Assert.Contains(Settings + "Mute/Value  (on)", screen);
-        Assert.Equal((30, true, 1280), (SavedSettings().Value<int>("musicVolume"), SavedSettings().Value<bool>("mute"), SavedSettings().Value<int>("resolutionWidth")));
+        JObject saved = SavedSettings();
+        Assert.Equal((30, true, 1280), (saved.Value<int>("musicVolume"), saved.Value<bool>("mute"), saved.Value<int>("resolutionWidth")));
         Assert.Equal((1280, 720), (UnityEngine.Screen.width, UnityEngine.Screen.height));
         Assert.All(MusicSources(), s => Assert.Equal(0f, s.volume));
 
         screen = TestGame.Do($"click {Settings}DefaultButton");
 
         Assert.Contains(Settings + "Music/Value  (100)", screen);
-        Assert.Equal((100, false), (SavedSettings().Value<int>("musicVolume"), SavedSettings().Value<bool>("mute")));
+        saved = SavedSettings();
+        Assert.Equal((100, false), (saved.Value<int>("musicVolume"), saved.Value<bool>("mute")));
         Assert.Equal(1920, UnityEngine.Screen.width);
         Assert.Equal(1f, MusicSources()[0].volume);
     }
@@ -158,7 +160,8 @@ public class MenuJobTests
         File.WriteAllText(Path.Combine(dir, "Settings", "player_settings.json"), @"{ ""version"": 1, ""musicVolume"": 40 }");
 
         Restart();
-        Assert.Equal((3, 40, 0), (PlayerSettingsManager.Instance.Settings.version, PlayerSettingsManager.Instance.Settings.musicVolume, PlayerSettingsManager.Instance.Settings.language));
+        PlayerSettings settings = PlayerSettingsManager.Instance.Settings;
+        Assert.Equal((3, 40, 0), (settings.version, settings.musicVolume, settings.language));
         string screen = TestGame.Do($"click {Menu}MainButtons/ContinueButton");
 
         Assert.Contains("Canvas/Map/Nodes/MapNode(Clone)#1/Icon  {Start}", screen);
@@ -172,8 +175,6 @@ public class MenuJobTests
         SharedConfig.Instance.Debug.StatsEndpointUrl = "http://127.0.0.1:9/stats";
         NewRun();
         TestGame.Do("click Canvas/RunMenuButton", "click Canvas/RunMenuOverlay(Clone)/Panel/AbandonRunButton", $"click {Menu}MainButtons/QuitButton");
-        // The quit request is handled at the end of the frame.
-        Player.RunFrame();
 
         Restart();
         MetaSaveData meta = MetaSaveManager.Instance.Data;

@@ -78,13 +78,14 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs frames until nothing is pending after two frames in a row (so one-frame yields finish): no tween, scene
-        /// load, destroy, Start to run, or coroutine waiting on a timer or an operation; or until quit is requested.
+        /// load, destroy, Start to run, or coroutine waiting on a timer or an operation; or until the frame that ends
+        /// after a quit request.
         /// Returns the number of frames run.
         /// </summary>
         public static int RunUntilIdle(int maxFrames = 6000)
         {
             int frames = 0, quiet = 0;
-            while (frames < maxFrames && !QuitRequested && quiet < 2)
+            while (frames < maxFrames && !quitSent && quiet < 2)
             {
                 RunFrame();
                 frames++;
