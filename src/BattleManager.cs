@@ -88,6 +88,8 @@ public class BattleManager : MonoBehaviour
         System.Random rng = RNGManager.Instance.Battle;
         BattlePreset preset = runData.pendingBattlePreset
             ?? GameManager.Instance.Config.Battle.GetRandomPreset(runData.currentFloor, runData.currentNode.Layer, runData.pendingBattleType.Value);
+        // A preset set by an event or the tutorial is used up by this battle.
+        runData.pendingBattlePreset = null;
         foreach (EnemySlot slot in preset.GetActiveSlots())
             unitManager.SpawnUnit(slot.kind == SlotKind.Random ? slot.pool[rng.Next(slot.pool.Count)] : slot.specificUnit);
 

@@ -10,8 +10,8 @@ using Xunit;
 /// </summary>
 public class BattleJobTests
 {
-    const string Ghoul = "Canvas/Units/Enemies/Ghoul";
-    const string Player = "Canvas/Units/PlayerSide/Player";
+    const string GhoulPath = "Canvas/Units/Enemies/Ghoul";
+    const string PlayerPath = "Canvas/Units/PlayerSide/Player";
 
     static RunData Run => GameManager.Instance.runData;
 
@@ -42,12 +42,12 @@ public class BattleJobTests
             var order = new[] { "Hex", "Strike", "Defend" }.Select(AssetLookup.GetCard).ToArray();
             new SetDrawOrderSetup { drawOrder = order }.Setup(Run.tutorialHooks, Run);
         }
-        return TestGame.Do("click " + FirstNode("Battle"));
+        return TestGame.Do("click " + BattleNode());
     }
 
-    static string FirstNode(string type)
+    static string BattleNode()
     {
-        return Regex.Match(GameHost.Screen(), @"(\S+)/Icon  \{" + type + @"\}").Groups[1].Value;
+        return Regex.Match(GameHost.Screen(), @"(\S+)/Icon  \{Battle\}").Groups[1].Value;
     }
 
     /// <summary>
@@ -55,10 +55,7 @@ public class BattleJobTests
     /// </summary>
     static string Play(string card, string target = null)
     {
-        var cards = GameHost.Find("Canvas/Battle/Hand/Cards").transform;
-        var hand = Enumerable.Range(0, cards.childCount).Select(i => cards.GetChild(i).gameObject)
-            .Where(g => g.activeInHierarchy && g.name == "Card(Clone)").ToList();
-        int index = hand.FindIndex(g => g.transform.Find("Name").GetComponent<TMP_Text>().text == card);
+        int index = System.Array.IndexOf(HandNames(GameHost.Screen()), card);
         Assert.True(index >= 0, card + " is not in hand");
         TestGame.Do($"click Canvas/Battle/Hand/Cards/Card(Clone)#{index + 1}");
         return TestGame.Do("click " + (target ?? "Canvas/Battle/ClickPlaySpace"));
@@ -92,7 +89,7 @@ public class BattleJobTests
         Assert.All(entry.enemies, e => Assert.Contains($"Canvas/Units/Enemies/{e}/Name  \"{e}\"", screen));
         Assert.Equal(Run.drawAmount, HandNames(screen).Length);
         Assert.Equal((Run.metaDeck.Count - Run.drawAmount).ToString(), Text("Canvas/Battle/DrawPile/Count"));
-        Assert.Equal("100/100", Text(Player + "/BloodBar/Blood"));
+        Assert.Equal("100/100", Text(PlayerPath + "/BloodBar/Blood"));
         Assert.NotNull(GameHost.Find("Canvas/Environment/" + Run.currentEnvironment.name + "(Clone)"));
     }
 
@@ -102,16 +99,16 @@ public class BattleJobTests
         EnterBattle();
 
         // Strike's 6 plus ToxicBlood's 1 for the blood price paid.
-        Play("Strike", Ghoul);
-        Assert.Equal("9/16", Text(Ghoul + "/BloodBar/Blood"));
+        Play("Strike", GhoulPath);
+        Assert.Equal("9/16", Text(GhoulPath + "/BloodBar/Blood"));
         Assert.Equal("99 / 100", Text("Canvas/Hud/Resources/Blood"));
         Play("Defend");
-        Assert.Equal("5", Text(Player + "/Shield/Text"));
-        Assert.Equal("98/100", Text(Player + "/BloodBar/Blood"));
+        Assert.Equal("5", Text(PlayerPath + "/Shield/Text"));
+        Assert.Equal("98/100", Text(PlayerPath + "/BloodBar/Blood"));
         Assert.Equal("2", Text("Canvas/Battle/DiscardPile/Count"));
 
         string screen = EndTurn();
-        Assert.Equal("97/100", Text(Player + "/BloodBar/Blood"));
+        Assert.Equal("97/100", Text(PlayerPath + "/BloodBar/Blood"));
         Assert.Equal(5, HandNames(screen).Length);
         Assert.Equal("3", Text("Canvas/Battle/DrawPile/Count"));
         Assert.Equal("0", Text("Canvas/Battle/DiscardPile/Count"));
@@ -122,16 +119,16 @@ public class BattleJobTests
     public void TheEnemyDoesWhatItsIntentionShows()
     {
         EnterBattle();
-        Assert.Equal("6", Text(Ghoul + "/Intention/Value"));
+        Assert.Equal("6", Text(GhoulPath + "/Intention/Value"));
 
         EndTurn();
-        Assert.Equal("94/100", Text(Player + "/BloodBar/Blood"));
-        Assert.Equal("4", Text(Ghoul + "/Intention/Value"));
+        Assert.Equal("94/100", Text(PlayerPath + "/BloodBar/Blood"));
+        Assert.Equal("4", Text(GhoulPath + "/Intention/Value"));
 
         EndTurn();
-        Assert.Equal("90/100", Text(Player + "/BloodBar/Blood"));
-        Assert.Equal("4", Text(Ghoul + "/Shield/Text"));
-        Assert.Equal("6", Text(Ghoul + "/Intention/Value"));
+        Assert.Equal("90/100", Text(PlayerPath + "/BloodBar/Blood"));
+        Assert.Equal("4", Text(GhoulPath + "/Shield/Text"));
+        Assert.Equal("6", Text(GhoulPath + "/Intention/Value"));
     }
 
     [Fact]
@@ -139,13 +136,13 @@ public class BattleJobTests
     {
         EnterBattle();
 
-        Play("Hex", Ghoul);
-        Assert.Equal("Icons/Statuses/Weakness", GameHost.Find(Ghoul + "/Statuses/Status(Clone)/Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
-        Assert.Equal("2", Text(Ghoul + "/Statuses/Status(Clone)/Stacks"));
+        Play("Hex", GhoulPath);
+        Assert.Equal("Icons/Statuses/Weakness", GameHost.Find(GhoulPath + "/Statuses/Status(Clone)/Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Assert.Equal("2", Text(GhoulPath + "/Statuses/Status(Clone)/Stacks"));
 
         EndTurn();
-        Assert.Equal("95/100", Text(Player + "/BloodBar/Blood"));
-        Assert.Null(GameHost.Find(Ghoul + "/Statuses/Status(Clone)"));
+        Assert.Equal("95/100", Text(PlayerPath + "/BloodBar/Blood"));
+        Assert.Null(GameHost.Find(GhoulPath + "/Statuses/Status(Clone)"));
     }
 
     [Fact]
@@ -169,7 +166,7 @@ public class BattleJobTests
         int deck = Run.metaDeck.Count;
         Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 5;
 
-        string screen = Play("Strike", Ghoul);
+        string screen = Play("Strike", GhoulPath);
         Assert.Equal(3, Regex.Matches(screen, @"RewardsWindow/Panel/Cards/Card\(Clone\)#\d/Name").Count);
         string picked = Text("Canvas/RewardsWindow/Panel/Cards/Card(Clone)#2/Name");
         int shards = int.Parse(Text("Canvas/RewardsWindow/Panel/Shards/Amount"));
@@ -189,17 +186,17 @@ public class BattleJobTests
     {
         NewRun();
         Run.AddArtifact(Resources.Load<Artifact>("Artifacts/StraightEdge"));
-        string screen = TestGame.Do("click " + FirstNode("Battle"));
+        string screen = TestGame.Do("click " + BattleNode());
 
-        Assert.Contains(Player + "/Statuses/Status(Clone)#1/Icon  {Icons/Statuses/Surge}", screen);
-        Assert.Contains(Player + "/Statuses/Status(Clone)#2/Icon  {Icons/Statuses/Endurance}", screen);
+        Assert.Contains(PlayerPath + "/Statuses/Status(Clone)#1/Icon  {Icons/Statuses/Surge}", screen);
+        Assert.Contains(PlayerPath + "/Statuses/Status(Clone)#2/Icon  {Icons/Statuses/Endurance}", screen);
     }
 
     [Fact]
     public void ContinuingMidBattleRestoresPilesBloodStatusesAndEnemies()
     {
         EnterBattle();
-        Play("Hex", Ghoul);
+        Play("Hex", GhoulPath);
         Play("Defend");
         string before = BattleView(TestGame.Do("screen")) + Piles();
 
@@ -239,7 +236,7 @@ public class BattleJobTests
         TestGame.Do("click Canvas/TutorialOverlay(Clone)");
         Assert.StartsWith("Click the battle node", Text(Text1));
 
-        string screen = TestGame.Do("click " + FirstNode("Battle"));
+        string screen = TestGame.Do("click " + BattleNode());
         Assert.StartsWith("Your hand.", Text(Text1));
         Assert.Equal(new[] { "Duality", "Strike", "Defend", "Strike", "Defend" }, HandNames(screen));
         Assert.Contains("EndTurnButton  [-]", screen);
@@ -248,5 +245,79 @@ public class BattleJobTests
         Assert.StartsWith("Play a card", Text(Text1));
         Play("Defend");
         Assert.StartsWith("When you are done, end your turn", Text(Text1));
+
+        EndTurn();
+        Assert.StartsWith("Above each enemy is its intention", Text(Text1));
+        TestGame.Do("click Canvas/TutorialOverlay(Clone)");
+        Assert.StartsWith("Defeat the enemy", Text(Text1));
+        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 1;
+        Play("Strike", "Canvas/Units/Enemies/Husk");
+        Assert.StartsWith("Pick a card", Text(Text1));
+    }
+
+    // Rules and branches of the battle hub those jobs rest on.
+
+    [Fact]
+    public void ASleepingEnemySkipsItsTurnAndAnEchoingOneActsTwice()
+    {
+        EnterBattle();
+        RuntimeBattleUnit ghoul = Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0];
+
+        ghoul.ApplyStatus(Resources.Load<Status>("Statuses/Sleep"), 1);
+        EndTurn();
+        Assert.Equal("100/100", Text(PlayerPath + "/BloodBar/Blood"));
+        Assert.Equal("6", Text(GhoulPath + "/Intention/Value"));
+
+        ghoul.ApplyStatus(Resources.Load<Status>("Statuses/Echo"), 1);
+        EndTurn();
+        Assert.Equal("88/100", Text(PlayerPath + "/BloodBar/Blood"));
+    }
+
+    [Fact]
+    public void AWinWithoutRewardsGoesStraightBackToTheMap()
+    {
+        EnterBattle();
+        Run.winWithoutRewards = true;
+        int deck = Run.metaDeck.Count;
+        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 5;
+
+        string screen = Play("Strike", GhoulPath);
+        Assert.DoesNotContain("RewardsWindow", screen);
+        Assert.Contains("Canvas/Map/Nodes", screen);
+        Assert.Equal((deck, 0), (Run.metaDeck.Count, Run.bloodShards));
+    }
+
+    [Fact]
+    public void ContinuingFromTheRewardsScreenOffersTheSameRewards()
+    {
+        EnterBattle();
+        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 5;
+        string rewards = Rewards(Play("Strike", GhoulPath));
+
+        TestGame.Do("click Canvas/RunMenuButton", "click Canvas/RunMenuOverlay(Clone)/Panel/SaveAndBackButton");
+        string screen = TestGame.Do("click Canvas/Menu/MainMenu/MainButtons/ContinueButton");
+
+        Assert.Contains("Cards/Card(Clone)#3/Name", rewards);
+        Assert.Equal(rewards, Rewards(screen));
+    }
+
+    static string Rewards(string screen)
+    {
+        return string.Join("\n", screen.Split('\n').Where(l => l.StartsWith("Canvas/RewardsWindow")));
+    }
+
+    [Fact]
+    public void ATutorialDefeatShowsTheDeathWindowInsteadOfEndingTheRun()
+    {
+        NewRun(tutorial: true);
+        TestGame.Do("click Canvas/TutorialOverlay(Clone)", "click " + BattleNode(), "click Canvas/TutorialOverlay(Clone)");
+        Play("Strike", "Canvas/Units/Enemies/Husk");
+        RuntimeBattleUnit player = Object.FindFirstObjectByType<BattleManager>().unitManager.player;
+        player.currentBlood = Run.currentBlood = 1;
+        player.shield = 0;
+
+        string screen = EndTurn();
+        Assert.Contains("Canvas/TutorialDeathWindow(Clone)/Message  \"" + SharedConfig.Instance.Tutorial.DeathMessage, screen);
+        Assert.True(Run.isTutorial);
     }
 }
