@@ -337,12 +337,15 @@ public class RuntimeBattleUnit : MonoBehaviour
             // Hooks may change the loss; it is clamped to 0..maximumBlood before it is applied,
             // and current blood never drops below 0 on this path.
             hpLost = Mathf.Clamp(loseBloodArgs.amount, 0, maximumBlood);
+            bool wasAlive = currentBlood > 0;
             currentBlood = Mathf.Clamp(currentBlood - hpLost, 0, maximumBlood);
             view.UpdateBloodBar();
             SyncBloodToRunData();
             // The number shown is the combined total of shield and blood lost.
             view.ShowDamageEffect(blockAbsorbed + hpLost, DamageNumberType.Blood);
-            causedDeath = currentBlood == 0;
+            // Only the hit that takes the last blood causes the death; a unit already at 0 does not
+            // die again.
+            causedDeath = wasAlive && currentBlood == 0;
         }
         else if (blockAbsorbed > 0)
         {

@@ -164,7 +164,8 @@ public class BattleJobTests
     {
         EnterBattle();
         int deck = Run.metaDeck.Count;
-        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 5;
+        // ToxicBlood's 1 for the blood price kills it before Strike lands on the dead enemy.
+        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 1;
 
         string screen = Play("Strike", GhoulPath);
         Assert.Equal(3, Regex.Matches(screen, @"RewardsWindow/Panel/Cards/Card\(Clone\)#\d/Name").Count);
@@ -279,7 +280,8 @@ public class BattleJobTests
         EnterBattle();
         Run.winWithoutRewards = true;
         int deck = Run.metaDeck.Count;
-        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 5;
+        // ToxicBlood's 1 for the blood price kills it before Strike lands on the dead enemy.
+        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 1;
 
         string screen = Play("Strike", GhoulPath);
         Assert.DoesNotContain("RewardsWindow", screen);
@@ -291,7 +293,8 @@ public class BattleJobTests
     public void ContinuingFromTheRewardsScreenOffersTheSameRewards()
     {
         EnterBattle();
-        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 5;
+        // ToxicBlood's 1 for the blood price kills it before Strike lands on the dead enemy.
+        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 1;
         string rewards = Rewards(Play("Strike", GhoulPath));
 
         TestGame.Do("click Canvas/RunMenuButton", "click Canvas/RunMenuOverlay(Clone)/Panel/SaveAndBackButton");

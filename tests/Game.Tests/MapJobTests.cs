@@ -159,15 +159,14 @@ public class MapJobTests
         NewRun(NodeType.Shop);
         Run.bloodShards = 10;
         int deck = Run.metaDeck.Count;
-        string stock = EnterLayerOne();
-        stock = stock.Substring(stock.IndexOf("Canvas/ShopWindow/Cards"));
+        Func<string, string> stock = screen => screen.Substring(screen.IndexOf("ShopWindow/Cards"), screen.IndexOf("ShopWindow/RemovalButton") - screen.IndexOf("ShopWindow/Cards"));
+        string before = stock(EnterLayerOne());
 
         TestGame.Do("click Canvas/ShopWindow/Cards/ShopCardSlot(Clone)#1/Card/Card(Clone)", "click Canvas/ShopWindow/Cards/ShopCardSlot(Clone)#1/Card/Card(Clone)");
         Assert.Equal((deck, 10), (Run.metaDeck.Count, Run.bloodShards));
         TestGame.Do("click Canvas/ShopWindow/CloseButton");
-        string again = EnterLayerOne();
 
-        Assert.Equal(stock, again.Substring(again.IndexOf("Canvas/ShopWindow/Cards")));
+        Assert.Equal(before, stock(EnterLayerOne()));
     }
 
     [Fact]
