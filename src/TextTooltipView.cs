@@ -25,7 +25,10 @@ public class TextTooltipView : MonoBehaviour, ITooltipView
     {
         titleText.text = title;
         description = DescriptionRefStringProcessor.Strip(description);
-        descriptionText.text = AnnotatedTextProcessor.ProcessForContainer(description).StyledText;
+        var processed = AnnotatedTextProcessor.ProcessForContainer(description);
+        descriptionText.text = processed.StyledText;
+        // Links in the description show their own tooltips when the text carries a link handler.
+        descriptionText.GetComponent<InlineLinkTooltipHandler>()?.Initialize(processed.LinkTooltips);
         // Hides the description object when the processed text is empty, so no blank row takes up
         // layout space.
         descriptionText.gameObject.SetActive(!string.IsNullOrEmpty(descriptionText.text));

@@ -326,9 +326,11 @@ public static class MapSceneBuilder
         var root = Prefab("TextTooltip");
         root.AddComponent<LayoutElement>();
         var view = root.AddComponent<TextTooltipView>();
+        var description = UiFactory.Text("Description", root.transform);
+        description.gameObject.AddComponent<InlineLinkTooltipHandler>();
         return UiFactory.Wire(view,
             ("titleText", UiFactory.Text("Title", root.transform)),
-            ("descriptionText", UiFactory.Text("Description", root.transform)));
+            ("descriptionText", description));
     }
 
     static ArtifactImageTooltipView ArtifactImageTooltip()
