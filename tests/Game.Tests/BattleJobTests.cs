@@ -39,10 +39,17 @@ public class BattleJobTests
         {
             Run.pendingBattlePreset = Resources.Load<BattlePreset>("Presets/" + preset);
             Run.tutorialHooks = new TutorialHooks();
-            var order = new[] { "Hex", "Strike", "Defend" }.Select(AssetLookup.GetCard).ToArray();
-            new SetDrawOrderSetup { drawOrder = order }.Setup(Run.tutorialHooks, Run);
+            DrawFirst("Hex", "Strike", "Defend");
         }
         return TestGame.Do("click " + BattleNode());
+    }
+
+    /// <summary>
+    /// The tutorial's draw-order setup: the next battles draw these cards first.
+    /// </summary>
+    static void DrawFirst(params string[] cards)
+    {
+        new SetDrawOrderSetup { drawOrder = cards.Select(AssetLookup.GetCard).ToArray() }.Setup(Run.tutorialHooks, Run);
     }
 
     static string BattleNode()
@@ -254,6 +261,44 @@ public class BattleJobTests
         Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 1;
         Play("Strike", "Canvas/Units/Enemies/Husk");
         Assert.StartsWith("Pick a card", Text(Text1));
+
+        // The rest of the one-floor map, in its fixed order: event, elite, shop, rest and boss.
+        TestGame.Do("click Canvas/RewardsWindow/Panel/OkButton");
+        Assert.StartsWith("Events offer choices", Text(Text1));
+        DrawFirst("Strike", "Strike");
+        TestGame.Do("click Canvas/TutorialOverlay(Clone)", "click Canvas/Map/Nodes/MapNode(Clone)#3", "wait 3");
+        TestGame.Do("click Canvas/EventWindow/Choices/EventChoiceButton(Clone)#1");
+        Assert.StartsWith("Elite enemies", Text(Text1));
+        Assert.NotEmpty(MetaSaveManager.Instance.Data.selectedChoiceGuids);
+
+        TestGame.Do("click Canvas/Map/Nodes/MapNode(Clone)#4");
+        Assert.StartsWith("An elite.", Text(Text1));
+        TestGame.Do("click Canvas/TutorialOverlay(Clone)");
+        Assert.StartsWith("This one starts with Block", Text(Text1));
+        TestGame.Do("click Canvas/TutorialOverlay(Clone)");
+        Play("Strike", "Canvas/Units/Enemies/Gargoyle");
+        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 1;
+        Play("Strike", "Canvas/Units/Enemies/Gargoyle");
+
+        TestGame.Do("click Canvas/RewardsWindow/Panel/OkButton");
+        Assert.StartsWith("The shop sells", Text(Text1));
+        TestGame.Do("click Canvas/TutorialOverlay(Clone)", "click Canvas/Map/Nodes/MapNode(Clone)#5", "click Canvas/ShopWindow/CloseButton");
+        Assert.StartsWith("Rest sites", Text(Text1));
+        TestGame.Do("click Canvas/Map/Nodes/MapNode(Clone)#6");
+        Assert.StartsWith("Pick one action", Text(Text1));
+        TestGame.Do("click Canvas/RestWindow/HealButton");
+        Assert.StartsWith("The boss waits", Text(Text1));
+
+        TestGame.Do("click Canvas/Map/Nodes/MapNode(Clone)#7");
+        Assert.StartsWith("The boss.", Text(Text1));
+        TestGame.Do("click Canvas/TutorialOverlay(Clone)");
+        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 1;
+        Play("Strike", "Canvas/Units/Enemies/Warden");
+
+        // Winning the boss ends the run as a victory: back to the menu, the tutorial's choices forgotten.
+        screen = TestGame.Do("click Canvas/RewardsWindow/Panel/OkButton");
+        Assert.Contains("Canvas/Menu/MainMenu/MainButtons/PlayButton  [*]", screen);
+        Assert.Empty(MetaSaveManager.Instance.Data.selectedChoiceGuids);
     }
 
     // Rules and branches of the battle hub those jobs rest on.
