@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -34,15 +35,24 @@ public class TutorialManager : MonoBehaviour
         if (sequences == null || runData.tutorialPhase > sequences.Length)
             return;
 
-        // The overlay lives on the scene's root canvas, which holds BattleManager or MapManager.
+        StartCoroutine(Play(sequences[runData.tutorialPhase - 1], runData));
+    }
+
+    /// <summary>
+    /// Waits one frame so the scene's Start methods (a battle's units and hand) have run, then puts
+    /// the overlay on the scene's root canvas, which holds BattleManager or MapManager.
+    /// </summary>
+    private IEnumerator Play(TutorialSequenceData sequence, RunData runData)
+    {
+        yield return null;
         Component root = FindFirstObjectByType<BattleManager>();
         if (root == null)
             root = FindFirstObjectByType<MapManager>();
         if (root == null)
-            return;
+            yield break;
 
         player = Instantiate(PrefabRegistry.Instance.tutorialOverlay, root.transform);
-        player.Play(sequences[runData.tutorialPhase - 1], runData);
+        player.Play(sequence, runData);
     }
 
     /// <summary>
