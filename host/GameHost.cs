@@ -87,11 +87,11 @@ public static class GameHost
         var target = Find(path) ?? throw new ArgumentException($"no active object at {path}");
         if (hovered != target)
         {
-            if (hovered != null)
-                ExecuteEvents.ExecuteHierarchy(hovered, Pointer(target), ExecuteEvents.pointerExitHandler);
-            hovered = target;
-            Input.SetMousePosition(Pointer(target).position);
             var data = Pointer(target);
+            if (hovered != null)
+                ExecuteEvents.ExecuteHierarchy(hovered, data, ExecuteEvents.pointerExitHandler);
+            hovered = target;
+            Input.SetMousePosition(data.position);
             data.pointerEnter = target;
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerEnterHandler);
         }

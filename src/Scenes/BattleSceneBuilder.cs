@@ -56,7 +56,7 @@ public static class BattleSceneBuilder
 
         var turns = UiFactory.Add<PlayerTurnManager>("TurnManager", root);
         turns.endTurnButton = UiFactory.Button("EndTurnButton", group.transform);
-        UiFactory.Wire(turns, ("endTurnButtonText", Label(turns.endTurnButton)));
+        UiFactory.Wire(turns, ("endTurnButtonText", UiFactory.Label(turns.endTurnButton)));
         turns.endTurnButton.onClick.AddListener(turns.EndTurn);
         battle.playerTurnManager = turns;
 
@@ -80,31 +80,13 @@ public static class BattleSceneBuilder
         animation.battleInteractionGroup = group;
         battle.animationManager = animation;
 
-        // Named as in MapScene: "Hud/Resources/...", "Hud/DeckCount", "RunMenuButton".
+        // The same HUD, run menu button and rewards window as MapScene.
         Transform hud = UiFactory.Object("Hud", root).transform;
-        var resources = UiFactory.Add<PlayerResourcesDisplay>("Resources", hud);
-        resources.bloodText = UiFactory.Text("Blood", resources.transform);
-        resources.shardsText = UiFactory.Text("Shards", resources.transform);
-        resources.artifactsContainer = UiFactory.Object("Artifacts", resources.transform).transform;
-        battle.resourcesDisplay = resources;
-        var deckCount = UiFactory.Image("DeckCount", hud);
-        battle.metaDeckView = deckCount.gameObject.AddComponent<MetaDeckView>();
-        UiFactory.Wire(battle.metaDeckView, ("countText", UiFactory.Text("Count", deckCount.transform)));
-        UiFactory.Button("RunMenuButton", root, "Menu").gameObject.AddComponent<RunMenuPanel>();
-
-        var rewards = UiFactory.Add<RewardsManager>("RewardsWindow", root, active: false);
-        UiFactory.Stretch(rewards);
-        // The first child is the visual panel (RewardsScreenSelector).
-        Transform panel = UiFactory.Image("Panel", rewards.transform).transform;
-        var title = UiFactory.Text("Title", panel);
-        var subtitle = UiFactory.Text("Subtitle", panel);
-        rewards.cardContainer = UiFactory.Object("Cards", panel).transform;
-        rewards.artifactContainer = UiFactory.Object("Artifacts", panel).transform;
-        rewards.bloodShardSection = UiFactory.Object("Shards", panel);
-        rewards.bloodShardText = UiFactory.Text("Amount", rewards.bloodShardSection.transform);
-        rewards.okButton = UiFactory.Button("OkButton", panel);
-        UiFactory.Wire(rewards, ("titleText", title), ("subtitleText", subtitle), ("confirmButtonText", Label(rewards.okButton)));
-        battle.rewardsManager = rewards;
+        battle.resourcesDisplay = MapSceneBuilder.ResourcesDisplay(hud);
+        battle.metaDeckView = MapSceneBuilder.DeckCounter(hud);
+        MapSceneBuilder.RunMenuButton(root);
+        battle.rewardsManager = MapSceneBuilder.RewardsWindow(root);
+        UiFactory.Stretch(battle.rewardsManager);
 
         battle.deckViewWindow = Object.Instantiate(PrefabRegistry.Instance.deckViewWindow, root);
         battle.deckViewWindow.name = "DeckView";
@@ -172,7 +154,7 @@ public static class BattleSceneBuilder
         death.gameObject.AddComponent<Image>();
         var message = UiFactory.Text("Message", death.transform);
         var returnButton = UiFactory.Button("ReturnButton", death.transform);
-        UiFactory.Wire(death, ("messageText", message), ("returnButton", returnButton), ("buttonText", Label(returnButton)));
+        UiFactory.Wire(death, ("messageText", message), ("returnButton", returnButton), ("buttonText", UiFactory.Label(returnButton)));
         Player.RegisterResource("Prefabs/TutorialDeathWindow", death.gameObject);
         registry.tutorialDeathWindow = death;
     }
@@ -247,13 +229,5 @@ public static class BattleSceneBuilder
         rect.anchorMin = new Vector2(minX, minY);
         rect.anchorMax = new Vector2(maxX, maxY);
         return rect;
-    }
-
-    /// <summary>
-    /// The "Text" child of a UiFactory button (found by path: prefab trees are inactive).
-    /// </summary>
-    static TMP_Text Label(Button button)
-    {
-        return button.transform.Find("Text").GetComponent<TMP_Text>();
     }
 }

@@ -53,7 +53,7 @@ public static class MapSceneBuilder
     /// Blood and shard counters and the artifact row ("Resources/Blood", "Resources/Shards",
     /// "Resources/Artifacts").
     /// </summary>
-    static PlayerResourcesDisplay ResourcesDisplay(Transform parent)
+    internal static PlayerResourcesDisplay ResourcesDisplay(Transform parent)
     {
         var display = UiFactory.Add<PlayerResourcesDisplay>("Resources", parent);
         display.bloodText = UiFactory.Text("Blood", display.transform);
@@ -66,7 +66,7 @@ public static class MapSceneBuilder
     /// The deck counter button ("DeckCount", with its number in "DeckCount/Count") that opens the
     /// deck view.
     /// </summary>
-    static MetaDeckView DeckCounter(Transform parent)
+    internal static MetaDeckView DeckCounter(Transform parent)
     {
         var go = UiFactory.Object("DeckCount", parent);
         go.AddComponent<Image>();
@@ -77,7 +77,7 @@ public static class MapSceneBuilder
     /// <summary>
     /// The run menu button; RunMenuPanel spawns the overlay as its next sibling.
     /// </summary>
-    static RunMenuPanel RunMenuButton(Transform parent)
+    internal static RunMenuPanel RunMenuButton(Transform parent)
     {
         return UiFactory.Button("RunMenuButton", parent, "Menu").gameObject.AddComponent<RunMenuPanel>();
     }
@@ -85,7 +85,7 @@ public static class MapSceneBuilder
     /// <summary>
     /// The rewards window (starts hidden); its first child "Panel" is the visual panel.
     /// </summary>
-    static RewardsManager RewardsWindow(Transform parent)
+    internal static RewardsManager RewardsWindow(Transform parent)
     {
         var window = UiFactory.Object("RewardsWindow", parent, active: false);
         var panel = UiFactory.Object("Panel", window.transform).transform;
@@ -106,13 +106,9 @@ public static class MapSceneBuilder
         return UiFactory.Wire(rewards,
             ("titleText", title),
             ("subtitleText", subtitle),
-            ("confirmButtonText", Label(ok)));
+            ("confirmButtonText", UiFactory.Label(ok)));
     }
 
-    static TMP_Text Label(Button button)
-    {
-        return button.GetComponentInChildren<TMP_Text>(true);
-    }
 
     static EventWindowController EventWindow(Transform parent)
     {
@@ -140,9 +136,9 @@ public static class MapSceneBuilder
         controller.leaveButton = UiFactory.Button("LeaveButton", window.transform);
         return UiFactory.Wire(controller,
             ("titleText", title),
-            ("upgradeButtonText", Label(controller.upgradeButton)),
-            ("removeButtonText", Label(controller.removeButton)),
-            ("leaveButtonText", Label(controller.leaveButton)));
+            ("upgradeButtonText", UiFactory.Label(controller.upgradeButton)),
+            ("removeButtonText", UiFactory.Label(controller.removeButton)),
+            ("leaveButtonText", UiFactory.Label(controller.leaveButton)));
     }
 
     static ShopWindowController ShopWindow(Transform parent)
@@ -170,9 +166,9 @@ public static class MapSceneBuilder
         shop.shopArtifactSlotPrefab = Resources.Load<GameObject>("Prefabs/ShopArtifactSlot");
         return UiFactory.Wire(shop,
             ("shopTitleText", title),
-            ("closeButtonText", Label(shop.closeButton)),
-            ("cardRemovalLabelText", Label(shop.cardRemovalButton)),
-            ("cardUpgradeLabelText", Label(shop.cardUpgradeButton)));
+            ("closeButtonText", UiFactory.Label(shop.closeButton)),
+            ("cardRemovalLabelText", UiFactory.Label(shop.cardRemovalButton)),
+            ("cardUpgradeLabelText", UiFactory.Label(shop.cardUpgradeButton)));
     }
 
     /// <summary>
@@ -300,8 +296,8 @@ public static class MapSceneBuilder
             ("cardContainer", cards.transform),
             ("confirmButton", confirm),
             ("cancelButton", cancel),
-            ("confirmButtonText", Label(confirm)),
-            ("cancelButtonText", Label(cancel)));
+            ("confirmButtonText", UiFactory.Label(confirm)),
+            ("cancelButtonText", UiFactory.Label(cancel)));
     }
 
     /// <summary>

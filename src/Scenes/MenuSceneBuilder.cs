@@ -32,17 +32,17 @@ public static class MenuSceneBuilder
             ("mainButtons", buttons), ("playButton", play), ("continueButton", cont), ("quitButton", quit),
             ("settingsButton", settings), ("collectionButton", collection),
             ("versionText", UiFactory.Text("Version", menu.transform)),
-            ("playButtonText", Label(play)), ("continueButtonText", Label(cont)), ("quitButtonText", Label(quit)),
-            ("settingsButtonText", Label(settings)), ("collectionButtonText", Label(collection)),
+            ("playButtonText", UiFactory.Label(play)), ("continueButtonText", UiFactory.Label(cont)), ("quitButtonText", UiFactory.Label(quit)),
+            ("settingsButtonText", UiFactory.Label(settings)), ("collectionButtonText", UiFactory.Label(collection)),
             ("classSelectionWindow", BuildClassSelection(menu.transform)),
             ("collectionWindow", BuildCollection(menu.transform)));
 
         var intro = UiFactory.Add<DemoIntroPanel>("DemoIntro", root.transform);
         intro.bodyText = UiFactory.Text("Body", intro.transform);
         intro.okButton = UiFactory.Button("OkButton", intro.transform);
-        intro.okButtonText = Label(intro.okButton);
+        intro.okButtonText = UiFactory.Label(intro.okButton);
         intro.wishlistButton = UiFactory.Button("WishlistButton", intro.transform);
-        intro.wishlistButtonText = Label(intro.wishlistButton);
+        intro.wishlistButtonText = UiFactory.Label(intro.wishlistButton);
         intro.languageDropdown = UiFactory.Dropdown("Language", intro.transform);
         menu.demoIntroPanel = intro;
 
@@ -58,10 +58,6 @@ public static class MenuSceneBuilder
         registry.bugReportWindow = BuildBugReportWindow();
     }
 
-    static TMP_Text Label(Button button)
-    {
-        return button.GetComponentInChildren<TMP_Text>(true);
-    }
 
     static ClassSelectionWindow BuildClassSelection(Transform parent)
     {
@@ -82,8 +78,8 @@ public static class MenuSceneBuilder
             ("artifactContainer", UiFactory.Object("Artifacts", t).transform),
             ("deckButton", UiFactory.Button("DeckButton", t, "Deck")),
             ("startButton", start), ("backButton", back), ("tutorialToggle", toggle),
-            ("startButtonText", Label(start)), ("backButtonText", Label(back)),
-            ("tutorialToggleText", toggle.GetComponentInChildren<TMP_Text>(true)));
+            ("startButtonText", UiFactory.Label(start)), ("backButtonText", UiFactory.Label(back)),
+            ("tutorialToggleText", UiFactory.Label(toggle)));
         return window;
     }
 
@@ -152,8 +148,8 @@ public static class MenuSceneBuilder
         var dying = Row("AllowDying", (n, p) => UiFactory.Toggle(n, p));
         var defaults = UiFactory.Button("DefaultButton", t);
         var close = UiFactory.Button("CloseButton", t);
-        labels.Add(Label(defaults));
-        labels.Add(Label(close));
+        labels.Add(UiFactory.Label(defaults));
+        labels.Add(UiFactory.Label(close));
         UiFactory.Wire(window,
             ("languageDropdown", language), ("resolutionDropdown", resolution), ("windowModeDropdown", mode),
             ("musicSlider", music), ("sfxSlider", sfx), ("muteToggle", mute), ("confirmShopBuyToggle", confirm),

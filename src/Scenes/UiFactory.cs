@@ -62,6 +62,14 @@ public static class UiFactory
         return button;
     }
 
+    /// <summary>
+    /// The label of a button or toggle made here (found also while the tree is inactive).
+    /// </summary>
+    public static TMP_Text Label(Component control)
+    {
+        return control.GetComponentInChildren<TMP_Text>(true);
+    }
+
     public static Toggle Toggle(string name, Transform parent, string label = "")
     {
         var go = Object(name, parent);
