@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Opens the bug report window on DebugConfig.BugReportHotkey, anywhere in the game. The window is
@@ -20,20 +19,9 @@ public class BugReportManager : MonoBehaviour
 
         if (window == null)
         {
-            var canvasObject = new GameObject("BugReportCanvas");
-            canvasObject.transform.SetParent(transform);
-
-            var canvas = canvasObject.AddComponent<Canvas>();
-            canvas.renderMode = RenderMode.ScreenSpaceOverlay;
             // Above the settings window, below the scene transition wipe (999).
-            canvas.sortingOrder = 200;
-
-            var scaler = canvasObject.AddComponent<CanvasScaler>();
-            scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
-            scaler.referenceResolution = new Vector2(1920, 1080);
-            canvasObject.AddComponent<GraphicRaycaster>();
-
-            window = Instantiate(PrefabRegistry.Instance.bugReportWindow, canvasObject.transform);
+            var canvas = OverlayCanvas.Create("BugReportCanvas", transform, 200);
+            window = Instantiate(PrefabRegistry.Instance.bugReportWindow, canvas);
         }
         window.Open();
     }

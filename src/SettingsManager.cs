@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Opens and closes the settings window. The window is created on first open under an overlay
@@ -29,20 +28,9 @@ public class SettingsManager : MonoBehaviour
     {
         if (window == null)
         {
-            var canvasObject = new GameObject("SettingsCanvas");
-            canvasObject.transform.SetParent(transform);
-
-            var canvas = canvasObject.AddComponent<Canvas>();
-            canvas.renderMode = RenderMode.ScreenSpaceOverlay;
             // Above the scene canvases, below the scene transition wipe (999).
-            canvas.sortingOrder = 100;
-
-            var scaler = canvasObject.AddComponent<CanvasScaler>();
-            scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
-            scaler.referenceResolution = new Vector2(1920, 1080);
-            canvasObject.AddComponent<GraphicRaycaster>();
-
-            window = Instantiate(PrefabRegistry.Instance.settingsWindow, canvasObject.transform);
+            var canvas = OverlayCanvas.Create("SettingsCanvas", transform, 100);
+            window = Instantiate(PrefabRegistry.Instance.settingsWindow, canvas);
         }
         window.gameObject.SetActive(true);
     }
