@@ -213,8 +213,7 @@ public class BattleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Like Enemy.PerformTurn, except that the action resolves DoTimes times (Echo) while the turn
-    /// begins and ends once.
+    /// One enemy's turn, recorded and played back before the next enemy acts.
     /// </summary>
     void PerformEnemyTurn(List<RuntimeBattleUnit> acting, int index)
     {
@@ -236,19 +235,7 @@ public class BattleManager : MonoBehaviour
         }
 
         animationManager.StartRecording(unit);
-        if (unit.enemy.BeginTurn())
-        {
-            unit.enemy.EndTurn(advanceActionCounter: false);
-        }
-        else
-        {
-            var performing = new PerformingEnemyActionTriggerArgs(1);
-            UnitTriggers.Inject(unit.PerformingEnemyActionTrigger, performing);
-            var (actions, slots, calculators) = unit.enemy.GetTurnResolveInfo();
-            for (int i = 0; i < performing.DoTimes; i++)
-                unitManager.Resolve(unit, actions, slots, calculators);
-            unit.enemy.EndTurn();
-        }
+        unit.enemy.PerformTurn();
         animationManager.StopRecordingAndPlay(blocking: true, () => PerformEnemyTurn(acting, index + 1));
     }
 

@@ -120,8 +120,12 @@ public class Enemy : MonoBehaviour
             return;
         }
 
+        // Hooks such as Echo may raise DoTimes: the action repeats, the turn begins and ends once.
+        var performing = new PerformingEnemyActionTriggerArgs(1);
+        UnitTriggers.Inject(unit.PerformingEnemyActionTrigger, performing);
         var (actions, slots, calculators) = GetTurnResolveInfo();
-        unit.unitManager.Resolve(unit, actions, slots, calculators, null, null);
+        for (int i = 0; i < performing.DoTimes; i++)
+            unit.unitManager.Resolve(unit, actions, slots, calculators, null, null);
         EndTurn(true);
     }
 
