@@ -30,7 +30,7 @@ public class EventWindowController : MonoBehaviour, IPointerClickHandler
 
     // Prefabs
     /// <summary>
-    /// A Button with a TMP_Text child and an EventChoiceTooltipHandler.
+    /// A Button with a TMP_Text child, an EventChoiceTooltipHandler and a CanvasGroup.
     /// </summary>
     [Header("Prefabs")]
     public Button choiceButtonPrefab;
@@ -40,7 +40,6 @@ public class EventWindowController : MonoBehaviour, IPointerClickHandler
     public AudioClip eventMusic;
 
     MapManager mapManager;
-    DeckViewWindow deckViewWindow;
 
     RunData runData;
     Action onComplete;
@@ -52,10 +51,12 @@ public class EventWindowController : MonoBehaviour, IPointerClickHandler
     Coroutine revealRoutine;
     bool revealing;
 
+    /// <summary>
+    /// Same call as the shop and rest windows; no event effect uses the deck view.
+    /// </summary>
     public void Initialize(MapManager mapManager, DeckViewWindow deckViewWindow)
     {
         this.mapManager = mapManager;
-        this.deckViewWindow = deckViewWindow;
     }
 
     public void ShowEvent(MapEvent mapEvent, RunData runData, Action onComplete)
@@ -121,9 +122,7 @@ public class EventWindowController : MonoBehaviour, IPointerClickHandler
             int index = i;
             button.onClick.AddListener(() => OnChoiceClicked(index));
 
-            CanvasGroup group = button.GetComponent<CanvasGroup>();
-            if (group == null) group = button.gameObject.AddComponent<CanvasGroup>();
-            group.alpha = 0f;
+            button.GetComponent<CanvasGroup>().alpha = 0f;
             choiceButtons.Add(button);
         }
         choiceGroup.interactable = false;

@@ -379,6 +379,8 @@ public static class MapSceneBuilder
         var button = root.AddComponent<Button>();
         UiFactory.Text("Text", root.transform);
         root.AddComponent<EventChoiceTooltipHandler>();
+        // The window fades each choice in through it.
+        root.AddComponent<CanvasGroup>();
         return button;
     }
 
