@@ -16,25 +16,13 @@ public class BattleJobTests
     static RunData Run => GameManager.Instance.runData;
 
     /// <summary>
-    /// Boots to the menu and starts a run, with the tutorial toggle on or off.
-    /// </summary>
-    static void NewRun(bool tutorial = false)
-    {
-        TestGame.Start();
-        TestGame.Do("click Canvas/Menu/DemoIntro/OkButton", "click Canvas/Menu/MainMenu/MainButtons/PlayButton");
-        if (!tutorial)
-            TestGame.Do("click Canvas/Menu/MainMenu/ClassSelection/TutorialToggle");
-        TestGame.Do("click Canvas/Menu/MainMenu/ClassSelection/StartButton");
-    }
-
-    /// <summary>
     /// Starts a run and clicks its first battle node; the run's pending preset (as an event sets
     /// it) picks the enemies when one is named, and the tutorial's draw-order setup puts Hex,
     /// Strike and Defend in the first hand.
     /// </summary>
     static string EnterBattle(string preset = "Ghoul")
     {
-        NewRun();
+        TestGame.NewRun();
         if (preset != null)
         {
             Run.pendingBattlePreset = Resources.Load<BattlePreset>("Presets/" + preset);
@@ -192,7 +180,7 @@ public class BattleJobTests
     [Fact]
     public void AnArtifactActsInBattle()
     {
-        NewRun();
+        TestGame.NewRun();
         Run.AddArtifact(Resources.Load<Artifact>("Artifacts/StraightEdge"));
         string screen = TestGame.Do("click " + BattleNode());
 
@@ -237,7 +225,7 @@ public class BattleJobTests
     [Fact]
     public void TheTutorialShowsItsTextsAndAdvancesOnClicksAndActions()
     {
-        NewRun(tutorial: true);
+        TestGame.NewRun(tutorial: true);
         const string Text1 = "Canvas/TutorialOverlay(Clone)/Texts/TutorialText(Clone)";
         Assert.StartsWith("Welcome!", Text(Text1));
 
@@ -357,7 +345,7 @@ public class BattleJobTests
     [Fact]
     public void ATutorialDefeatShowsTheDeathWindowInsteadOfEndingTheRun()
     {
-        NewRun(tutorial: true);
+        TestGame.NewRun(tutorial: true);
         TestGame.Do("click Canvas/TutorialOverlay(Clone)", "click " + BattleNode(), "click Canvas/TutorialOverlay(Clone)");
         Play("Strike", "Canvas/Units/Enemies/Husk");
         RuntimeBattleUnit player = Object.FindFirstObjectByType<BattleManager>().unitManager.player;

@@ -23,9 +23,7 @@ public class MapJobTests
     /// </summary>
     static string NewRun(NodeType? type = null)
     {
-        string dir = TestGame.Start();
-        TestGame.Do("click Canvas/Menu/DemoIntro/OkButton", "click Canvas/Menu/MainMenu/MainButtons/PlayButton",
-            "click Canvas/Menu/MainMenu/ClassSelection/TutorialToggle", "click Canvas/Menu/MainMenu/ClassSelection/StartButton");
+        string dir = TestGame.NewRun();
         if (type != null)
             Run.currentMap.Layers[1][0].Type = type.Value;
         return dir;

@@ -44,6 +44,20 @@ public static class TestGame
     }
 
     /// <summary>
+    /// A fresh game with a run started through the menu: "Wrath", or the tutorial class when the
+    /// tutorial toggle is left on. Returns the test's save folder.
+    /// </summary>
+    public static string NewRun(bool tutorial = false)
+    {
+        string dir = Start();
+        Do("click Canvas/Menu/DemoIntro/OkButton", "click Canvas/Menu/MainMenu/MainButtons/PlayButton");
+        if (!tutorial)
+            Do("click Canvas/Menu/MainMenu/ClassSelection/TutorialToggle");
+        Do("click Canvas/Menu/MainMenu/ClassSelection/StartButton");
+        return dir;
+    }
+
+    /// <summary>
     /// Runs host commands (one per line) and returns the screen after them.
     /// </summary>
     public static string Do(params string[] commands)
