@@ -7,8 +7,9 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Gives each test a fresh game: a new save folder, a reset engine and reset game statics (the
-/// lazy singletons and asset caches), then boots as the host does.
+/// Gives each test a fresh game: a new save folder, a reset engine, a fixed engine random seed (so
+/// the run seed, and with it e.g. the tutorial elite's artifact, is the same on every machine) and
+/// reset game statics (the lazy singletons and asset caches), then boots as the host does.
 /// </summary>
 public static class TestGame
 {
@@ -20,6 +21,7 @@ public static class TestGame
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
         Player.Reset();
+        UnityEngine.Random.InitState(1);
         foreach (var type in typeof(GameManager).Assembly.GetTypes())
         {
             if (type.ContainsGenericParameters)
