@@ -192,7 +192,12 @@ public static class BattleSceneBuilder
         intention.secondaryActionIcon = UiFactory.Image("Secondary", intention.transform);
         intention.valueText = UiFactory.Text("Value", intention.transform);
         intention.intentionMappings = Enum.GetValues<EnemyIntentionKind>()
-            .Select(kind => new IntentionMapping { intentionKind = kind, description = new LocalizedString { En = kind.ToString() } })
+            .Select(kind => new IntentionMapping
+            {
+                intentionKind = kind,
+                icon = new Sprite { name = "Icons/Intentions/" + kind },
+                description = new LocalizedString { En = kind.ToString() },
+            })
             .ToArray();
         view.intentionView = intention;
         return root;
