@@ -1,6 +1,4 @@
 using System.Collections;
-using System.IO;
-using System.Linq;
 using System.Text;
 using Newtonsoft.Json;
 using TMPro;
@@ -10,7 +8,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Bug report form: a severity, a message that starts from the DebugConfig template, and Submit,
-/// which posts the report with the ErrorContext trail, the combat log and the save files to
+/// which posts the report with the ErrorContext trail, the combat log to
 /// DebugConfig.DiscordWebhookUrl. The window closes on success; on failure the Submit button shows
 /// FailedButtonFormat and can be pressed again.
 /// </summary>
@@ -75,19 +73,13 @@ public class BugReportWindow : MonoBehaviour
         submitButton.interactable = false;
         submitText.text = debug.SendingButtonText;
 
-        // SaveManager's folder (the combat log beside them is sent on its own); it exists once
-        // SaveManager has been created.
-        string saveFolder = Path.Combine(Application.persistentDataPath, "Saves");
         string json = JsonConvert.SerializeObject(new
         {
             // A Discord webhook shows the "content" field as the message.
             content = messageInput.text,
             severity = severity.ToString(),
             trail = ErrorContext.GetTrail(),
-            combatLog = CombatLog.ReadFromDisk(),
-            saves = Directory.Exists(saveFolder)
-                ? Directory.GetFiles(saveFolder, "*.json").ToDictionary(Path.GetFileName, File.ReadAllText)
-                : null
+            combatLog = CombatLog.ReadFromDisk()
         });
 
         using UnityWebRequest req = UnityWebRequest.Put(debug.DiscordWebhookUrl, Encoding.UTF8.GetBytes(json));

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// One text per Language, stored as one field per enum value (named after it) so a data file
 /// writes {"En": "Strike"}. Converts to the text in LocalizationSettings.Current, falling back to
-/// English when that text is empty, with key labels filled in by KeyLabelMap.
+/// English when that text is empty.
 /// </summary>
 [Serializable]
 public class LocalizedString
@@ -23,7 +23,7 @@ public class LocalizedString
     public string Tr;
 
     /// <summary>
-    /// The raw stored text for one language, without fallback or key labels.
+    /// The raw stored text for one language, without fallback.
     /// </summary>
     public string this[Language lang] => lang switch
     {
@@ -54,7 +54,7 @@ public class LocalizedString
     {
         string text = this[LocalizationSettings.Current];
         if (string.IsNullOrEmpty(text)) text = En;
-        return KeyLabelMap.Apply(text ?? string.Empty);
+        return text ?? string.Empty;
     }
 
     /// <summary>

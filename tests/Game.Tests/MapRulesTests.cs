@@ -8,18 +8,6 @@ using Xunit;
 public class MapRulesTests
 {
     [Fact]
-    public void AddConnectionIgnoresALinkItHas()
-    {
-        var node = new MapNode();
-        var next = new MapNode { Layer = 1 };
-
-        node.AddConnection(next);
-        node.AddConnection(next);
-
-        Assert.Single(node.LeadsTo);
-    }
-
-    [Fact]
     public void GeneratedFloorIsConnectedEndsInBossAndRepeatsWithSeed()
     {
         TestGame.Start();

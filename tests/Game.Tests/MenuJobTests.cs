@@ -90,6 +90,10 @@ public class MenuJobTests
 
         Assert.Contains(Collection + "Toolbar/Count  \"3 / 8 cards\"", screen);
         Assert.Equal(new[] { "Strike", "Rend", "Duality" }, CardNames(screen));
+
+        screen = TestGame.Do($"click {Collection}Tabs/Classes", $"click {Collection}Content/Label(Clone)#2");
+        Assert.Contains(Collection + "Toolbar/ClassFilter  <Wrath>", screen);
+        Assert.Equal(new[] { "Rend" }, CardNames(screen));
     }
 
     [Fact]
@@ -200,7 +204,6 @@ public class MenuJobTests
         Assert.Equal("The card vanished", (string)body["content"]);
         Assert.False(string.IsNullOrEmpty((string)body["trail"]));
         Assert.False(string.IsNullOrEmpty((string)body["combatLog"]));
-        Assert.NotNull(body["saves"]["current_save.json"]);
         Assert.DoesNotContain("BugReportWindow", screen);
     }
 

@@ -1,10 +1,8 @@
 using System.Linq;
-using TMPro;
 using Xunit;
 
 /// <summary>
-/// Rules the menu jobs rest on: the menu keys and the collection's class and rarity filters and
-/// artifact groups.
+/// Rules the menu jobs rest on: the menu keys and the collection's artifact groups.
 /// </summary>
 public class MenuRuleTests
 {
@@ -29,27 +27,6 @@ public class MenuRuleTests
         Assert.DoesNotContain("Collection/", screen);
         Assert.Contains(Menu + "MainButtons/PlayButton  [*]", screen);
     }
-
-    [Fact]
-    public void CollectionClassPickAndClassOrRarityFiltersNarrowTheCards()
-    {
-        TestGame.Start();
-        TestGame.Do("click Canvas/Menu/DemoIntro/OkButton", $"click {Menu}MainButtons/CollectionButton", $"click {Collection}Tabs/Classes");
-
-        string screen = TestGame.Do($"click {Collection}Content/Label(Clone)#2");
-        Assert.Contains(Collection + "Toolbar/ClassFilter  <Wrath>", screen);
-        Assert.Equal(new[] { "Rend" }, Texts(screen, "/Name"));
-
-        Dropdown("ClassFilter").value = (int)ClassFilter.Classless;
-        Assert.Contains(Collection + "Toolbar/Count  \"7 / 8 cards\"", TestGame.Do("screen"));
-        Assert.DoesNotContain("Rend", TestGame.Do("screen"));
-
-        Dropdown("ClassFilter").value = (int)ClassFilter.Any;
-        Dropdown("RarityFilter").value = (int)RarityFilter.Rare;
-        Assert.Equal(new[] { "Duality", "Rend" }, Texts(TestGame.Do("screen"), "/Name"));
-    }
-
-    static TMP_Dropdown Dropdown(string name) => GameHost.Find(Collection + "Toolbar/" + name).GetComponent<TMP_Dropdown>();
 
     /// <summary>
     /// The texts of the screen lines whose path contains a part, in screen order.

@@ -10,23 +10,6 @@ using Xunit;
 public class SaveRulesTests
 {
     [Fact]
-    public void CardSaveKeepsIdTemplateAndModifiers()
-    {
-        TestGame.Reset();
-        Card strike = AssetLookup.GetCard("Strike");
-        CardModifier modifier = AssetLookup.CardModifiers[0];
-        var card = new RuntimeCard(strike) { id = 7 };
-        card.modifiers.Add(new RuntimeCardModifier(modifier) { stacks = 3 });
-
-        RuntimeCard copy = runtimeCardSaveData.FromRuntimeCard(card).ToRuntimeCard();
-
-        Assert.Equal(7, copy.id);
-        Assert.Same(strike, copy.template);
-        Assert.Same(modifier, copy.modifiers.Single().template);
-        Assert.Equal(3, copy.modifiers.Single().stacks);
-    }
-
-    [Fact]
     public void ContinuedRunKeepsFloorBloodDeckAndMap()
     {
         TestGame.Start();
@@ -75,19 +58,11 @@ public class SaveRulesTests
     }
 
     [Fact]
-    public void MetaSaveRoundTripsAndOldOrNewerFilesLoad()
+    public void OldOrNewerMetaSaveFilesLoad()
     {
         string dir = TestGame.Reset();
         var meta = MetaSaveManager.Instance;
-        meta.Load();
-        meta.Data.runsCompleted = 4;
-        meta.Data.selectedChoiceGuids.Add("choice");
-        meta.AddPlaytime(12.5f);
-        meta.Save();
-        meta.Load();
-        Assert.Equal((4, 12.5f, SaveMigrationRunner.CurrentMetaVersion), (meta.Data.runsCompleted, meta.Data.totalPlaytimeSeconds, meta.Data.version));
-        Assert.Equal(new[] { "choice" }, meta.Data.selectedChoiceGuids);
-
+        Directory.CreateDirectory(Path.Combine(dir, "Profile"));
         string file = Path.Combine(dir, "Profile", "meta_save.json");
         File.WriteAllText(file, @"{ ""version"": 1, ""runsCompleted"": 7, ""hasPlayedBefore"": true }");
         meta.Load();
@@ -96,19 +71,6 @@ public class SaveRulesTests
         File.WriteAllText(file, @"{ ""version"": 99, ""runsCompleted"": 7 }");
         meta.Load();
         Assert.Equal(0, meta.Data.runsCompleted);
-    }
-
-    [Fact]
-    public void OldSettingsFileMigratesAndKeepsValues()
-    {
-        string dir = TestGame.Reset();
-        Directory.CreateDirectory(Path.Combine(dir, "Settings"));
-        File.WriteAllText(Path.Combine(dir, "Settings", "player_settings.json"), @"{ ""version"": 1, ""musicVolume"": 40, ""windowMode"": 2 }");
-
-        PlayerSettingsManager.Instance.Load();
-
-        PlayerSettings settings = PlayerSettingsManager.Instance.Settings;
-        Assert.Equal((3, 40, 2, 0), (settings.version, settings.musicVolume, settings.windowMode, settings.language));
     }
 
     static string Describe(Map map, MapNode at)

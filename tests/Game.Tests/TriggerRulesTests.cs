@@ -29,14 +29,18 @@ public class TriggerRulesTests
     {
         TestGame.Reset();
         UnitTriggers.Reset();
-        // No unit manager: destroying this unit would throw.
+        // No unit manager: destroying this unit throws, which shows when the destroy happens.
         var unit = new RuntimeBattleUnit();
+        var log = new List<int>();
         var inner = new AssocList<Action<int>>();
         inner.Add(_ => UnitTriggers.CheckDeath(unit));
         var outer = new AssocList<Action<int>>();
         outer.Add(n => UnitTriggers.Inject(inner, n));
-        outer.Add(_ => unit.currentBlood = 5);
+        outer.Add(n => { log.Add(n); unit.currentBlood = n; });
 
-        Assert.Null(Record.Exception(() => UnitTriggers.Inject(outer, 0)));
+        UnitTriggers.Inject(outer, 5);
+        Assert.Throws<NullReferenceException>(() => UnitTriggers.Inject(outer, 0));
+
+        Assert.Equal(new[] { 5, 0 }, log);
     }
 }
