@@ -82,13 +82,13 @@ public class MenuJobTests
     {
         Boot();
         string screen = TestGame.Do($"click {Menu}MainButtons/CollectionButton");
-        Assert.Contains(Collection + "Toolbar/Count  \"8 / 8 cards\"", screen);
+        Assert.Contains(Collection + "Toolbar/Count  \"9 / 9 cards\"", screen);
 
         Control<TMP_Dropdown>(Collection + "Toolbar/TypeFilter").value = (int)CardTypeFilter.Attack;
         Control<TMP_Dropdown>(Collection + "Toolbar/Sort").value = 3;
         screen = TestGame.Do("screen");
 
-        Assert.Contains(Collection + "Toolbar/Count  \"3 / 8 cards\"", screen);
+        Assert.Contains(Collection + "Toolbar/Count  \"3 / 9 cards\"", screen);
         Assert.Equal(new[] { "Strike", "Rend", "Duality" }, CardNames(screen));
     }
 
@@ -114,7 +114,6 @@ public class MenuJobTests
     public void IntroLanguageChangesMenuTextsAndIsSaved()
     {
         Boot(dismissIntro: false);
-        SharedConfig.Instance.UIStrings.NewRunButtonText.De = "Neuer Lauf";
 
         Control<TMP_Dropdown>("Canvas/Menu/DemoIntro/Language").value = (int)Language.De;
         string screen = TestGame.Do("screen");
@@ -123,6 +122,7 @@ public class MenuJobTests
         Assert.Equal((int)Language.De, SavedSettings().Value<int>("language"));
         Restart();
         Assert.Equal(Language.De, LocalizationSettings.Current);
+        Assert.Contains(Settings + "CloseButton/Text  \"Schließen\"", TestGame.Do($"click {Menu}MainButtons/SettingsButton"));
     }
 
     [Fact]
