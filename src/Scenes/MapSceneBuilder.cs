@@ -259,9 +259,21 @@ public static class MapSceneBuilder
         var background = UiFactory.Image("Background", root.transform);
         var icon = UiFactory.Image("Icon", root.transform);
         var types = (NodeType[])Enum.GetValues(typeof(NodeType));
+        // The tooltip's title and description of each node type, in NodeType order.
+        string[,] texts =
+        {
+            { "Start", "Where your way through this floor begins." },
+            { "Battle", "Fight a group of enemies for cards and blood shards." },
+            { "Elite Battle", "Fight a strong enemy for a richer reward and an artifact." },
+            { "Boss", "The guardian of the floor. Defeat it to go on." },
+            { "Rest Site", "Heal, upgrade a card or let one go." },
+            { "Shop", "Spend blood shards on cards, artifacts and services." },
+            { "Event", "Something unknown waits here: a choice, a find or a fight." },
+            { "Reward", "Take cards, an artifact and blood shards without a fight." },
+        };
         view.nodeTypeMappings = new NodeTypeMapping[types.Length];
         for (int i = 0; i < types.Length; i++)
-            view.nodeTypeMappings[i] = new NodeTypeMapping { nodeType = types[i], icon = new Sprite { name = types[i].ToString() }, displayName = new LocalizedString { En = types[i].ToString() } };
+            view.nodeTypeMappings[i] = new NodeTypeMapping { nodeType = types[i], icon = new Sprite { name = types[i].ToString() }, displayName = new LocalizedString { En = texts[i, 0] }, description = new LocalizedString { En = texts[i, 1] } };
         return UiFactory.Wire(view,
             ("iconImage", icon),
             ("backgroundImage", background),
