@@ -10,8 +10,8 @@ public class Undeniable : HardcodedStatus {
     public override void Attach(RuntimeBattleUnit self) {
         self.undeniable = true;
         triggerNonce = self.TurnStartingTrigger.Add((_) => {
-            // Reducing by -1 adds a stack each turn, so this status grows rather than expires.
-            self.ReduceStatus(status, -1);
+            // One more stack each turn, so this status grows rather than expires.
+            self.ApplyStatus(status, 1);
         });
     }
     public override void Detach(RuntimeBattleUnit self) {

@@ -10,8 +10,8 @@ public class Unquenchable : HardcodedStatus {
     public override void Attach(RuntimeBattleUnit self) {
         self.unquenchable = true;
         triggerNonce = self.TurnStartingTrigger.Add((_) => {
-            // Reducing by -1 adds a stack each turn, so this status keeps growing.
-            self.ReduceStatus(status, -1);
+            // One more stack each turn, so this status keeps growing.
+            self.ApplyStatus(status, 1);
         });
     }
     public override void Detach(RuntimeBattleUnit self) {

@@ -14,7 +14,7 @@ public class Unstoppable : HardcodedStatus {
             cardManager.DrawCards(1, null);
         });
         turnTriggerNonce = self.TurnStartingTrigger.Add((_) => {
-            self.ReduceStatus(status, -1);
+            self.ApplyStatus(status, 1);
         });
     }
     public override void Detach(RuntimeBattleUnit self) {

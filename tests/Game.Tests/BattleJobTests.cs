@@ -308,6 +308,18 @@ public class BattleJobTests
     }
 
     [Fact]
+    public void AGrowingStatusGainsAStackEachTurnAndKeepsActing()
+    {
+        EnterBattle();
+        Object.FindFirstObjectByType<BattleManager>().unitManager.player.ApplyStatus(Resources.Load<Status>("Statuses/Unstoppable"), 1);
+
+        EndTurn();
+        Assert.Equal("2", Text(PlayerPath + "/Statuses/Status(Clone)/Stacks"));
+        Play("Defend");
+        Assert.Equal(5, HandNames(GameHost.Screen()).Length);
+    }
+
+    [Fact]
     public void AWinWithoutRewardsGoesStraightBackToTheMap()
     {
         EnterBattle();

@@ -38,10 +38,10 @@ public class MenuRuleTests
 
         string screen = TestGame.Do($"click {Collection}Content/Label(Clone)#2");
         Assert.Contains(Collection + "Toolbar/ClassFilter  <Wrath>", screen);
-        Assert.Equal(new[] { "Rend" }, Texts(screen, "/Name"));
+        Assert.Equal(new[] { "Frenzy", "Rend" }, Texts(screen, "/Name"));
 
         Dropdown("ClassFilter").value = (int)ClassFilter.Classless;
-        Assert.Contains(Collection + "Toolbar/Count  \"7 / 8 cards\"", TestGame.Do("screen"));
+        Assert.Contains(Collection + "Toolbar/Count  \"7 / 9 cards\"", TestGame.Do("screen"));
         Assert.DoesNotContain("Rend", TestGame.Do("screen"));
 
         Dropdown("ClassFilter").value = (int)ClassFilter.Any;
