@@ -44,7 +44,13 @@ public static class GameHost
             case "hover":
                 Hover(arg);
                 break;
+            case "set":
+                var pathAndValue = arg.Split(' ', 2);
+                Set(pathAndValue[0], pathAndValue.Length > 1 ? pathAndValue[1] : "");
+                break;
             case "key":
+                if (!Enum.GetNames<KeyCode>().Contains(arg, StringComparer.OrdinalIgnoreCase))
+                    throw new ArgumentException($"KeyCode defines no key {arg} (e.g. Alpha1, B, Escape)");
                 Input.SimulateKeyDown(Enum.Parse<KeyCode>(arg, true));
                 break;
             case "wait":
@@ -55,6 +61,8 @@ public static class GameHost
             case "screen":
                 break;
             case "quit":
+                Application.Quit();
+                Player.RunUntilIdle();
                 return false;
             default:
                 Console.WriteLine($"unknown command: {parts[0]}");
@@ -77,6 +85,34 @@ public static class GameHost
         data.button = PointerEventData.InputButton.Left;
         data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+    }
+
+    /// <summary>
+    /// Sets the control at PATH as the player's input does, raising its change event: a slider's value,
+    /// a dropdown's option (by its text or index) or an input field's text.
+    /// </summary>
+    public static void Set(string path, string value)
+    {
+        var control = (Find(path) ?? throw new ArgumentException($"no active object at {path}")).GetComponent<Selectable>();
+        if (control == null || !control.IsInteractable())
+            throw new ArgumentException($"{path} takes no input");
+        switch (control)
+        {
+            case Slider slider:
+                slider.value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+                break;
+            case TMP_Dropdown dropdown:
+                int index = dropdown.options.FindIndex(o => o.text == value);
+                if (index < 0 && (!int.TryParse(value, out index) || index < 0 || index >= dropdown.options.Count))
+                    throw new ArgumentException($"{path} has no option {value}");
+                dropdown.value = index;
+                break;
+            case TMP_InputField field:
+                field.text = value;
+                break;
+            default:
+                throw new ArgumentException($"{path} is no slider, dropdown or input field");
+        }
     }
 
     /// <summary>
@@ -132,7 +168,8 @@ public static class GameHost
     }
 
     /// <summary>
-    /// The screen: one line per active object that shows text, a picture or takes a click, with its path.
+    /// The screen: one line per active object that shows text, a picture or a control's value (a dropdown's
+    /// options, an input field's text) or takes a click, with its path.
     /// Objects that take a click are marked [*], those that don't take it now [-].
     /// </summary>
     public static string Screen()
@@ -164,7 +201,10 @@ public static class GameHost
                 parts.Add($"({slider.value:0.##})");
             var dropdown = go.GetComponent<TMP_Dropdown>();
             if (dropdown != null && dropdown.options.Count > dropdown.value)
-                parts.Add($"<{dropdown.options[dropdown.value].text}>");
+                parts.Add($"<{dropdown.options[dropdown.value].text}> options: " + string.Join(" | ", dropdown.options.Select(o => o.text)));
+            var field = go.GetComponent<TMP_InputField>();
+            if (field != null)
+                parts.Add("input \"" + field.text.Replace("\n", " / ") + "\"");
             if (go.GetComponents<Component>().Any(c => c is IPointerClickHandler && c is Behaviour b && b.enabled))
                 parts.Add(Clickable(go) ? "[*]" : "[-]");
         }

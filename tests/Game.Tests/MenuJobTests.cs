@@ -5,9 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -58,9 +56,7 @@ public class MenuJobTests
     {
         Boot();
         TestGame.Do($"click {Menu}MainButtons/SettingsButton");
-        Control<Slider>(Settings + "Music/Value").value = 30;
-        Control<TMP_Dropdown>(Settings + "Resolution/Value").value = 0;
-        string screen = TestGame.Do($"click {Settings}Mute/Value");
+        string screen = TestGame.Do($"set {Settings}Music/Value 30", $"set {Settings}Resolution/Value 1280 x 720", $"click {Settings}Mute/Value");
 
         Assert.Contains(Settings + "Mute/Value  (on)", screen);
         JObject saved = SavedSettings();
@@ -84,9 +80,7 @@ public class MenuJobTests
         string screen = TestGame.Do($"click {Menu}MainButtons/CollectionButton");
         Assert.Contains(Collection + "Toolbar/Count  \"8 / 8 cards\"", screen);
 
-        Control<TMP_Dropdown>(Collection + "Toolbar/TypeFilter").value = (int)CardTypeFilter.Attack;
-        Control<TMP_Dropdown>(Collection + "Toolbar/Sort").value = 3;
-        screen = TestGame.Do("screen");
+        screen = TestGame.Do($"set {Collection}Toolbar/TypeFilter {(int)CardTypeFilter.Attack}", $"set {Collection}Toolbar/Sort 3");
 
         Assert.Contains(Collection + "Toolbar/Count  \"3 / 8 cards\"", screen);
         Assert.Equal(new[] { "Strike", "Rend", "Duality" }, CardNames(screen));
@@ -116,8 +110,7 @@ public class MenuJobTests
         Boot(dismissIntro: false);
         SharedConfig.Instance.UIStrings.NewRunButtonText.De = "Neuer Lauf";
 
-        Control<TMP_Dropdown>("Canvas/Menu/DemoIntro/Language").value = (int)Language.De;
-        string screen = TestGame.Do("screen");
+        string screen = TestGame.Do("set Canvas/Menu/DemoIntro/Language Deutsch");
 
         Assert.Contains(Menu + "MainButtons/PlayButton/Text  \"Neuer Lauf\"", screen);
         Assert.Equal((int)Language.De, SavedSettings().Value<int>("language"));
@@ -193,8 +186,7 @@ public class MenuJobTests
         TestGame.Do("click Canvas/Map/Nodes/MapNode(Clone)#2");
 
         Assert.Contains(BugWindow + "SubmitButton/Text  \"Send\"", TestGame.Do("key B"));
-        Control<TMP_InputField>(BugWindow + "Message").text = "The card vanished";
-        string screen = TestGame.Do($"click {BugWindow}SubmitButton");
+        string screen = TestGame.Do($"set {BugWindow}Message The card vanished", $"click {BugWindow}SubmitButton");
 
         var body = JObject.Parse(listener.Body.Result);
         Assert.Equal("The card vanished", (string)body["content"]);
@@ -240,8 +232,6 @@ public class MenuJobTests
         Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
         GameHost.Start();
     }
-
-    static T Control<T>(string path) => GameHost.Find(path).GetComponent<T>();
 
     JObject SavedSettings() => JObject.Parse(File.ReadAllText(Path.Combine(dir, "Settings", "player_settings.json")));
 
