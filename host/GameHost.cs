@@ -74,14 +74,17 @@ public static class GameHost
 
     /// <summary>
     /// Clicks the active object at PATH as a mouse does: the pointer moves onto it, the button goes
-    /// down for a frame, then the click goes to the first handler up from the object.
+    /// down for a frame, then the click goes to the first handler up from the object. The click is
+    /// refused, saying what covers the object, where Unity's event system would not send it there.
     /// </summary>
     public static void Click(string path)
     {
         var target = Hover(path);
+        var data = Aim(target, out var cover)
+            ?? throw new ArgumentException(cover == target ? $"{path} takes no pointer" : $"{path} is covered by {PathOf(cover)}");
+        Input.SetMousePosition(data.position);
         Input.SimulateMouseButtonDown(0);
         Player.RunFrame();
-        var data = Pointer(target);
         data.button = PointerEventData.InputButton.Left;
         data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
@@ -135,12 +138,63 @@ public static class GameHost
     }
 
     /// <summary>
-    /// A pointer at the centre of the object.
+    /// A pointer where a click reaches the object as Unity's event system finds it: the first of the
+    /// object's centre and quarter points where the topmost raycast hit (EventSystem.RaycastAll) is the
+    /// object or inside it; the centre when nothing up from the object handles clicks (a bare area takes
+    /// the press wherever it lies). Else null, and cover is the topmost hit at the centre (the object
+    /// itself when nothing there takes the pointer).
     /// </summary>
-    static PointerEventData Pointer(GameObject target)
+    static PointerEventData Aim(GameObject target, out GameObject cover)
     {
-        var center = target.transform is RectTransform rect ? rect.TransformPoint(rect.rect.center) : target.transform.position;
-        return new PointerEventData(EventSystem.current) { position = center };
+        cover = null;
+        if (ExecuteEvents.GetEventHandler<IPointerClickHandler>(target) == null)
+            return Pointer(target);
+        foreach (var (x, y) in new[] { (0.5f, 0.5f), (0.25f, 0.25f), (0.75f, 0.25f), (0.25f, 0.75f), (0.75f, 0.75f) })
+        {
+            var data = Pointer(target, x, y);
+            var hits = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(data, hits);
+            var top = hits.Select(h => h.gameObject).FirstOrDefault(hit => !SetApart(hit, target));
+            if (top != null && top.transform.IsChildOf(target.transform))
+                return data;
+            cover ??= top ?? target;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// True when the hit overlaps the object only because the stand-in lays out no layout groups: their
+    /// nearest common ancestor, other than the object itself, carries one that lays out the hit's branch.
+    /// </summary>
+    static bool SetApart(GameObject hit, GameObject target)
+    {
+        Transform branch = null, ancestor = hit.transform;
+        while (ancestor != null && !target.transform.IsChildOf(ancestor))
+            (branch, ancestor) = (ancestor, ancestor.parent);
+        return ancestor != null && ancestor != target.transform && ancestor.GetComponent<LayoutGroup>() != null
+            && !(branch != null && branch.GetComponent<LayoutElement>() is { ignoreLayout: true });
+    }
+
+    /// <summary>
+    /// The object's path as the screen prints it.
+    /// </summary>
+    static string PathOf(GameObject go)
+    {
+        return (go.transform.parent == null ? "" : PathOf(go.transform.parent.gameObject) + "/") + NameWithIndex(go);
+    }
+
+    /// <summary>
+    /// A pointer on the object, at the centre or at another fraction of its rect.
+    /// </summary>
+    static PointerEventData Pointer(GameObject target, float x = 0.5f, float y = 0.5f)
+    {
+        var point = target.transform.position;
+        if (target.transform is RectTransform rect)
+        {
+            var r = rect.rect;
+            point = rect.TransformPoint(new Vector3(r.x + r.width * x, r.y + r.height * y, 0f));
+        }
+        return new PointerEventData(EventSystem.current) { position = point };
     }
 
     /// <summary>
@@ -217,7 +271,7 @@ public static class GameHost
     static bool Clickable(GameObject go)
     {
         var selectable = go.GetComponent<Selectable>();
-        if (selectable != null && !selectable.interactable)
+        if (selectable != null && !selectable.interactable || Aim(go, out _) == null)
             return false;
         for (var t = go.transform; t != null; t = t.parent)
         {

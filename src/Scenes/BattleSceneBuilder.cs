@@ -30,6 +30,7 @@ public static class BattleSceneBuilder
         UiFactory.Stretch(units);
         units.playerHolder = Area("PlayerSide", units.transform, 0.1f, 0.35f, 0.4f, 0.75f);
         units.enemiesHolder = Area("Enemies", units.transform, 0.5f, 0.35f, 0.9f, 0.75f);
+        units.enemiesHolder.gameObject.AddComponent<HorizontalLayoutGroup>();
         battle.unitManager = units;
 
         // Hand, piles and the end-turn button share the group that AnimationManager locks.
@@ -52,18 +53,25 @@ public static class BattleSceneBuilder
         cards.discardPile = Pile("DiscardPile", group.transform, "Discard pile", false);
         cards.liquefyPile = Pile("LiquefyPile", group.transform, "Liquefied cards", true);
         cards.consumedPile = Pile("ConsumedPile", group.transform, "Consumed cards", true);
+        Place(cards.drawPile, 0.02f, 0.02f, 0.1f, 0.15f);
+        Place(cards.discardPile, 0.9f, 0.02f, 0.98f, 0.15f);
+        Place(cards.liquefyPile, 0.9f, 0.16f, 0.98f, 0.29f);
+        Place(cards.consumedPile, 0.02f, 0.16f, 0.1f, 0.29f);
         battle.cardManager = cards;
 
         var turns = UiFactory.Add<PlayerTurnManager>("TurnManager", root);
         turns.endTurnButton = UiFactory.Button("EndTurnButton", group.transform);
+        Place(turns.endTurnButton, 0.85f, 0.3f, 0.97f, 0.38f);
         UiFactory.Wire(turns, ("endTurnButtonText", UiFactory.Label(turns.endTurnButton)));
         turns.endTurnButton.onClick.AddListener(turns.EndTurn);
         battle.playerTurnManager = turns;
 
+        // The choice window's backdrop takes the clicks meant for the battle under it.
         var choices = UiFactory.Add<ChoicesPlace>("Choices", root, active: false);
-        UiFactory.Stretch(choices);
+        UiFactory.Stretch(choices.gameObject.AddComponent<Image>());
         choices.originalCardPlace = Area("OriginalCard", choices.transform, 0.45f, 0.6f, 0.55f, 0.9f);
         choices.choiceContainer = Area("ChoiceCards", choices.transform, 0.2f, 0.25f, 0.8f, 0.55f);
+        choices.choiceContainer.gameObject.AddComponent<HorizontalLayoutGroup>();
         battle.choicesPlace = choices;
 
         var targeting = UiFactory.Add<Targeting>("Targeting", root, active: false);
@@ -80,13 +88,12 @@ public static class BattleSceneBuilder
         animation.battleInteractionGroup = group;
         battle.animationManager = animation;
 
-        // The same HUD, run menu button and rewards window as MapScene.
-        Transform hud = UiFactory.Object("Hud", root).transform;
+        // The same HUD, rewards window and run menu button (over the rewards) as MapScene.
+        Transform hud = MapSceneBuilder.Hud(root);
         battle.resourcesDisplay = MapSceneBuilder.ResourcesDisplay(hud);
         battle.metaDeckView = MapSceneBuilder.DeckCounter(hud);
-        MapSceneBuilder.RunMenuButton(root);
         battle.rewardsManager = MapSceneBuilder.RewardsWindow(root);
-        UiFactory.Stretch(battle.rewardsManager);
+        MapSceneBuilder.RunMenuButton(root);
 
         battle.deckViewWindow = Object.Instantiate(PrefabRegistry.Instance.deckViewWindow, root);
         battle.deckViewWindow.name = "DeckView";
@@ -119,6 +126,7 @@ public static class BattleSceneBuilder
 
         var number = UiFactory.Add<FloatingNumberView>("DamageNumber", null, active: false);
         number.canvasGroup = number.gameObject.AddComponent<CanvasGroup>();
+        number.canvasGroup.blocksRaycasts = false;
         number.text = UiFactory.Text("Text", number.transform);
         Player.RegisterResource("Prefabs/DamageNumber", number.gameObject);
         registry.damageNumber = number;

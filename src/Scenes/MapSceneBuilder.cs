@@ -28,7 +28,7 @@ public static class MapSceneBuilder
         connections.offsetMin = nodes.offsetMin;
         connections.offsetMax = nodes.offsetMax;
 
-        var hud = UiFactory.Object("Hud", root).transform;
+        var hud = Hud(root);
         var resources = ResourcesDisplay(hud);
         var deckCount = DeckCounter(hud);
 
@@ -47,6 +47,16 @@ public static class MapSceneBuilder
         RunMenuButton(root);
 
         canvas.SetActive(true);
+    }
+
+    /// <summary>
+    /// The HUD strip along the top of the screen; its items stand side by side.
+    /// </summary>
+    internal static Transform Hud(Transform parent)
+    {
+        var hud = UiFactory.Add<HorizontalLayoutGroup>("Hud", parent);
+        UiFactory.Stretch(hud).anchorMin = new Vector2(0f, 0.9f);
+        return hud.transform;
     }
 
     /// <summary>
@@ -75,23 +85,28 @@ public static class MapSceneBuilder
     }
 
     /// <summary>
-    /// The run menu button; RunMenuPanel spawns the overlay as its next sibling.
+    /// The run menu button in the upper right corner; RunMenuPanel spawns the overlay as its next sibling.
     /// </summary>
     internal static RunMenuPanel RunMenuButton(Transform parent)
     {
-        return UiFactory.Button("RunMenuButton", parent, "Menu").gameObject.AddComponent<RunMenuPanel>();
+        var button = UiFactory.Button("RunMenuButton", parent, "Menu");
+        var rect = (RectTransform)button.transform;
+        rect.anchorMin = rect.anchorMax = rect.pivot = Vector2.one;
+        return button.gameObject.AddComponent<RunMenuPanel>();
     }
 
     /// <summary>
-    /// The rewards window (starts hidden); its first child "Panel" is the visual panel.
+    /// The rewards window (starts hidden) over a backdrop that takes the clicks meant for what lies
+    /// under it; its first child "Panel" is the visual panel.
     /// </summary>
     internal static RewardsManager RewardsWindow(Transform parent)
     {
         var window = UiFactory.Object("RewardsWindow", parent, active: false);
-        var panel = UiFactory.Object("Panel", window.transform).transform;
+        UiFactory.Stretch(window.AddComponent<Image>());
+        var panel = UiFactory.Add<VerticalLayoutGroup>("Panel", window.transform).transform;
         var title = UiFactory.Text("Title", panel);
         var subtitle = UiFactory.Text("Subtitle", panel);
-        var cards = UiFactory.Object("Cards", panel).transform;
+        var cards = UiFactory.Add<HorizontalLayoutGroup>("Cards", panel).transform;
         var artifacts = UiFactory.Object("Artifacts", panel).transform;
         var shards = UiFactory.Object("Shards", panel);
         var shardText = UiFactory.Text("Amount", shards.transform);
@@ -114,12 +129,14 @@ public static class MapSceneBuilder
     {
         var window = UiFactory.Object("EventWindow", parent, active: false);
         window.AddComponent<Image>();
+        window.AddComponent<VerticalLayoutGroup>();
         var controller = window.AddComponent<EventWindowController>();
         controller.eventImage = UiFactory.Image("Image", window.transform);
         controller.bodyText = UiFactory.Text("Body", window.transform);
         controller.resultText = UiFactory.Text("Result", window.transform);
         controller.choiceGroup = UiFactory.Add<CanvasGroup>("Choices", window.transform);
         controller.choiceContainer = controller.choiceGroup.transform;
+        controller.choiceGroup.gameObject.AddComponent<VerticalLayoutGroup>();
         controller.choiceButtonPrefab = Resources.Load<GameObject>("Prefabs/EventChoiceButton").GetComponent<Button>();
         return controller;
     }
@@ -127,6 +144,7 @@ public static class MapSceneBuilder
     static RestWindowController RestWindow(Transform parent)
     {
         var window = UiFactory.Object("RestWindow", parent, active: false);
+        window.AddComponent<VerticalLayoutGroup>();
         var controller = window.AddComponent<RestWindowController>();
         var title = UiFactory.Text("Title", window.transform);
         controller.descriptionText = UiFactory.Text("Description", window.transform);
@@ -146,11 +164,12 @@ public static class MapSceneBuilder
         var window = UiFactory.Object("ShopWindow", parent, active: false);
         var t = window.transform;
         window.AddComponent<Image>();
+        window.AddComponent<VerticalLayoutGroup>();
         var shop = window.AddComponent<ShopWindowController>();
         var title = UiFactory.Text("Title", t);
         shop.quoteText = UiFactory.Text("Quote", t);
-        shop.cardContainer = UiFactory.Object("Cards", t).transform;
-        shop.artifactContainer = UiFactory.Object("Artifacts", t).transform;
+        shop.cardContainer = UiFactory.Add<HorizontalLayoutGroup>("Cards", t).transform;
+        shop.artifactContainer = UiFactory.Add<HorizontalLayoutGroup>("Artifacts", t).transform;
         shop.cardRemovalButton = UiFactory.Button("RemovalButton", t);
         shop.cardRemovalPriceText = UiFactory.Text("Price", shop.cardRemovalButton.transform);
         shop.cardUpgradeButton = UiFactory.Button("UpgradeButton", t);
@@ -285,10 +304,13 @@ public static class MapSceneBuilder
     {
         var root = Prefab("DeckViewWindow");
         UiFactory.Stretch(root.transform);
+        // Class selection opens it inside its own layout, which leaves it stretched over the window.
+        root.AddComponent<LayoutElement>().ignoreLayout = true;
         root.AddComponent<Image>();
+        root.AddComponent<VerticalLayoutGroup>();
         var window = root.AddComponent<DeckViewWindow>();
         var title = UiFactory.Text("Title", root.transform);
-        var cards = UiFactory.Object("Cards", root.transform);
+        var cards = UiFactory.Add<GridLayoutGroup>("Cards", root.transform);
         var confirm = UiFactory.Button("ConfirmButton", root.transform);
         var cancel = UiFactory.Button("CancelButton", root.transform);
         return UiFactory.Wire(window,
@@ -310,7 +332,7 @@ public static class MapSceneBuilder
         var root = Prefab("RunMenuOverlay");
         UiFactory.Stretch(root.transform);
         UiFactory.Stretch(UiFactory.Button("Background", root.transform));
-        var panel = UiFactory.Object("Panel", root.transform).transform;
+        var panel = UiFactory.Add<VerticalLayoutGroup>("Panel", root.transform).transform;
         UiFactory.Button("SettingsButton", panel, "Settings");
         UiFactory.Button("SaveAndBackButton", panel, "Save and Back");
         UiFactory.Button("AbandonRunButton", panel, "Abandon Run");
@@ -365,6 +387,7 @@ public static class MapSceneBuilder
         var root = Prefab("ResourceNumber");
         var view = root.AddComponent<FloatingNumberView>();
         view.canvasGroup = root.AddComponent<CanvasGroup>();
+        view.canvasGroup.blocksRaycasts = false;
         view.text = UiFactory.Text("Text", root.transform);
         return view;
     }
@@ -387,6 +410,7 @@ public static class MapSceneBuilder
     static ShopCardSlot ShopCardSlot()
     {
         var root = Prefab("ShopCardSlot");
+        root.AddComponent<VerticalLayoutGroup>();
         var slot = root.AddComponent<ShopCardSlot>();
         return UiFactory.Wire(slot,
             ("cardViewContainer", UiFactory.Object("Card", root.transform).transform),
@@ -396,6 +420,7 @@ public static class MapSceneBuilder
     static ShopArtifactSlot ShopArtifactSlot()
     {
         var root = Prefab("ShopArtifactSlot");
+        root.AddComponent<VerticalLayoutGroup>();
         var slot = root.AddComponent<ShopArtifactSlot>();
         return UiFactory.Wire(slot,
             ("artifactViewContainer", UiFactory.Object("Artifact", root.transform).transform),

@@ -19,25 +19,31 @@ public static class MenuSceneBuilder
 
         var canvas = UiFactory.Canvas("Canvas");
         var root = UiFactory.Object("Menu", canvas.transform, active: false);
+        UiFactory.Stretch(root.transform);
         root.AddComponent<MenuInputHandler>();
 
         var menu = UiFactory.Add<MenuController>("MainMenu", root.transform);
-        var buttons = UiFactory.Object("MainButtons", menu.transform);
+        UiFactory.Stretch(menu);
+        var buttons = UiFactory.Add<VerticalLayoutGroup>("MainButtons", menu.transform).gameObject;
         var play = UiFactory.Button("PlayButton", buttons.transform);
         var cont = UiFactory.Button("ContinueButton", buttons.transform);
         var collection = UiFactory.Button("CollectionButton", buttons.transform);
         var settings = UiFactory.Button("SettingsButton", buttons.transform);
         var quit = UiFactory.Button("QuitButton", buttons.transform);
+        // The version sits in the lower left corner, off the buttons.
+        var version = UiFactory.Text("Version", menu.transform);
+        version.rectTransform.anchorMin = version.rectTransform.anchorMax = version.rectTransform.pivot = Vector2.zero;
         UiFactory.Wire(menu,
             ("mainButtons", buttons), ("playButton", play), ("continueButton", cont), ("quitButton", quit),
             ("settingsButton", settings), ("collectionButton", collection),
-            ("versionText", UiFactory.Text("Version", menu.transform)),
+            ("versionText", version),
             ("playButtonText", UiFactory.Label(play)), ("continueButtonText", UiFactory.Label(cont)), ("quitButtonText", UiFactory.Label(quit)),
             ("settingsButtonText", UiFactory.Label(settings)), ("collectionButtonText", UiFactory.Label(collection)),
             ("classSelectionWindow", BuildClassSelection(menu.transform)),
             ("collectionWindow", BuildCollection(menu.transform)));
 
         var intro = UiFactory.Add<DemoIntroPanel>("DemoIntro", root.transform);
+        intro.gameObject.AddComponent<VerticalLayoutGroup>();
         intro.bodyText = UiFactory.Text("Body", intro.transform);
         intro.okButton = UiFactory.Button("OkButton", intro.transform);
         intro.okButtonText = UiFactory.Label(intro.okButton);
@@ -62,13 +68,14 @@ public static class MenuSceneBuilder
     static ClassSelectionWindow BuildClassSelection(Transform parent)
     {
         var window = UiFactory.Add<ClassSelectionWindow>("ClassSelection", parent, active: false);
+        window.gameObject.AddComponent<VerticalLayoutGroup>();
         var t = window.transform;
         var start = UiFactory.Button("StartButton", t);
         var back = UiFactory.Button("BackButton", t);
         var toggle = UiFactory.Toggle("TutorialToggle", t);
         UiFactory.Wire(window,
             ("classes", new System.Collections.Generic.List<CharacterClass>(Resources.LoadAll<CharacterClass>("Classes"))),
-            ("iconContainer", UiFactory.Object("Classes", t).transform),
+            ("iconContainer", UiFactory.Add<HorizontalLayoutGroup>("Classes", t).transform),
             ("classIconSlotPrefab", BuildClassIconSlot()),
             ("classNameText", UiFactory.Text("ClassName", t)),
             ("classImage", UiFactory.Image("ClassImage", t)),
@@ -101,8 +108,9 @@ public static class MenuSceneBuilder
     static CollectionWindow BuildCollection(Transform parent)
     {
         var window = UiFactory.Add<CollectionWindow>("Collection", parent, active: false);
+        window.gameObject.AddComponent<VerticalLayoutGroup>();
         var t = window.transform;
-        var tabs = UiFactory.Object("Tabs", t).transform;
+        var tabs = UiFactory.Add<HorizontalLayoutGroup>("Tabs", t).transform;
         var toolbar = UiFactory.Object("Toolbar", t);
         var labelPrefab = UiFactory.Text("Label", null);
         labelPrefab.gameObject.SetActive(false);
@@ -110,7 +118,7 @@ public static class MenuSceneBuilder
         UiFactory.Wire(window,
             ("backButton", UiFactory.Button("BackButton", t)),
             ("tabButtons", new[] { UiFactory.Button("Cards", tabs), UiFactory.Button("Classes", tabs), UiFactory.Button("Artifacts", tabs) }),
-            ("content", UiFactory.Object("Content", t).transform),
+            ("content", UiFactory.Add<GridLayoutGroup>("Content", t).transform),
             ("cardsToolbar", toolbar),
             ("classFilterDropdown", UiFactory.Dropdown("ClassFilter", toolbar.transform)),
             ("rarityFilterDropdown", UiFactory.Dropdown("RarityFilter", toolbar.transform)),
@@ -124,6 +132,7 @@ public static class MenuSceneBuilder
     static SettingsWindow BuildSettingsWindow()
     {
         var root = UiFactory.Object("SettingsWindow", null, active: false);
+        root.AddComponent<VerticalLayoutGroup>();
         var window = root.AddComponent<SettingsWindow>();
         var t = root.transform;
         var labels = new System.Collections.Generic.List<TMP_Text>();
@@ -162,6 +171,7 @@ public static class MenuSceneBuilder
     static BugReportWindow BuildBugReportWindow()
     {
         var root = UiFactory.Object("BugReportWindow", null, active: false);
+        root.AddComponent<VerticalLayoutGroup>();
         var window = root.AddComponent<BugReportWindow>();
         var t = root.transform;
         var severities = new BugReportButtonTooltip[3];

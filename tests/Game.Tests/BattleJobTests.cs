@@ -66,6 +66,14 @@ public class BattleJobTests
         return Regex.Matches(screen, @"Hand/Cards/Card\(Clone\)(?:#\d+)?/Name  ""([^""]+)""").Select(m => m.Groups[1].Value).ToArray();
     }
 
+    /// <summary>
+    /// The host's message for a command it refuses.
+    /// </summary>
+    static string Refused(string command)
+    {
+        return Assert.Throws<System.ArgumentException>(() => GameHost.Execute(command)).Message;
+    }
+
     static string EndTurn()
     {
         return TestGame.Do("click Canvas/Battle/EndTurnButton", "wait 2");
@@ -166,6 +174,8 @@ public class BattleJobTests
         Assert.Equal(3, Regex.Matches(screen, @"RewardsWindow/Panel/Cards/Card\(Clone\)#\d/Name").Count);
         string picked = Text("Canvas/RewardsWindow/Panel/Cards/Card(Clone)#2/Name");
         int shards = int.Parse(Text("Canvas/RewardsWindow/Panel/Shards/Amount"));
+        Assert.Contains("Canvas/Battle/Hand/Cards/Card(Clone)#1  [-]", screen);
+        Assert.EndsWith("covered by Canvas/RewardsWindow", Refused("click Canvas/Battle/Hand/Cards/Card(Clone)#1"));
         TestGame.Do("click Canvas/RewardsWindow/Panel/Cards/Card(Clone)#2");
         screen = TestGame.Do("click Canvas/RewardsWindow/Panel/OkButton");
 
@@ -228,6 +238,7 @@ public class BattleJobTests
         TestGame.NewRun(tutorial: true);
         const string Text1 = "Canvas/TutorialOverlay(Clone)/Texts/TutorialText(Clone)";
         Assert.StartsWith("Welcome!", Text(Text1));
+        Assert.EndsWith("covered by Canvas/TutorialOverlay(Clone)", Refused("click " + BattleNode()));
 
         TestGame.Do("click Canvas/TutorialOverlay(Clone)");
         Assert.StartsWith("Click the battle node", Text(Text1));
@@ -239,7 +250,10 @@ public class BattleJobTests
 
         TestGame.Do("click Canvas/TutorialOverlay(Clone)");
         Assert.StartsWith("Play a card", Text(Text1));
-        Play("Defend");
+        TestGame.Do("click Canvas/Battle/Hand/Cards/Card(Clone)#1");
+        Assert.EndsWith("covered by Canvas/Choices", Refused("click Canvas/Battle/EndTurnButton"));
+        TestGame.Do("click Canvas/Choices/ChoiceCards/Card(Clone)#2");
+        Assert.Equal("20", Text(PlayerPath + "/Shield/Text"));
         Assert.StartsWith("When you are done, end your turn", Text(Text1));
 
         EndTurn();

@@ -224,13 +224,15 @@ public class MenuJobTests
     }
 
     /// <summary>
-    /// A fresh engine and game over the same save folder, booted to the menu.
+    /// A fresh engine and game over the same save folder, booted to the menu with the intro (shown
+    /// once per session, over the menu) dismissed.
     /// </summary>
     void Restart()
     {
         TestGame.Reset();
         Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
         GameHost.Start();
+        TestGame.Do("click Canvas/Menu/DemoIntro/OkButton");
     }
 
     JObject SavedSettings() => JObject.Parse(File.ReadAllText(Path.Combine(dir, "Settings", "player_settings.json")));

@@ -109,6 +109,16 @@ namespace UnityEngine
             return t;
         }
 
+        /// <summary>True when this transform is parent or lies below it.</summary>
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.parentT)
+            {
+                if (t == parent) return true;
+            }
+            return false;
+        }
+
         /// <summary>Index among the parent's children (for a root, among the live roots).</summary>
         public int GetSiblingIndex() => parentT == null ? GameObject.live.FindAll(g => g.transform.parentT == null).IndexOf(go) : parentT.children.IndexOf(this);
 
