@@ -44,7 +44,13 @@ public static class GameHost
             case "hover":
                 Hover(arg);
                 break;
+            case "set":
+                var pathAndValue = arg.Split(' ', 2);
+                Set(pathAndValue[0], pathAndValue.Length > 1 ? pathAndValue[1] : "");
+                break;
             case "key":
+                if (!Enum.GetNames<KeyCode>().Contains(arg, StringComparer.OrdinalIgnoreCase))
+                    throw new ArgumentException($"KeyCode defines no key {arg} (e.g. Alpha1, B, Escape)");
                 Input.SimulateKeyDown(Enum.Parse<KeyCode>(arg, true));
                 break;
             case "wait":
@@ -55,6 +61,8 @@ public static class GameHost
             case "screen":
                 break;
             case "quit":
+                Application.Quit();
+                Player.RunUntilIdle();
                 return false;
             default:
                 Console.WriteLine($"unknown command: {parts[0]}");
@@ -66,17 +74,48 @@ public static class GameHost
 
     /// <summary>
     /// Clicks the active object at PATH as a mouse does: the pointer moves onto it, the button goes
-    /// down for a frame, then the click goes to the first handler up from the object.
+    /// down for a frame, then the click goes to the first handler up from the object. The click is
+    /// refused, saying what covers the object, where Unity's event system would not send it there.
     /// </summary>
     public static void Click(string path)
     {
         var target = Hover(path);
+        var data = Aim(target, out var cover)
+            ?? throw new ArgumentException(cover == target ? $"{path} takes no pointer" : $"{path} is covered by {PathOf(cover)}");
+        Input.SetMousePosition(data.position);
         Input.SimulateMouseButtonDown(0);
         Player.RunFrame();
-        var data = Pointer(target);
         data.button = PointerEventData.InputButton.Left;
         data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+    }
+
+    /// <summary>
+    /// Sets the control at PATH as the player's input does, raising its change event: a slider's value,
+    /// a dropdown's option (by its text or index) or an input field's text.
+    /// </summary>
+    public static void Set(string path, string value)
+    {
+        var control = (Find(path) ?? throw new ArgumentException($"no active object at {path}")).GetComponent<Selectable>();
+        if (control == null || !control.IsInteractable())
+            throw new ArgumentException($"{path} takes no input");
+        switch (control)
+        {
+            case Slider slider:
+                slider.value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+                break;
+            case TMP_Dropdown dropdown:
+                int index = dropdown.options.FindIndex(o => o.text == value);
+                if (index < 0 && (!int.TryParse(value, out index) || index < 0 || index >= dropdown.options.Count))
+                    throw new ArgumentException($"{path} has no option {value}");
+                dropdown.value = index;
+                break;
+            case TMP_InputField field:
+                field.text = value;
+                break;
+            default:
+                throw new ArgumentException($"{path} is no slider, dropdown or input field");
+        }
     }
 
     /// <summary>
@@ -99,12 +138,63 @@ public static class GameHost
     }
 
     /// <summary>
-    /// A pointer at the centre of the object.
+    /// A pointer where a click reaches the object as Unity's event system finds it: the first of the
+    /// object's centre and quarter points where the topmost raycast hit (EventSystem.RaycastAll) is the
+    /// object or inside it; the centre when nothing up from the object handles clicks (a bare area takes
+    /// the press wherever it lies). Else null, and cover is the topmost hit at the centre (the object
+    /// itself when nothing there takes the pointer).
     /// </summary>
-    static PointerEventData Pointer(GameObject target)
+    static PointerEventData Aim(GameObject target, out GameObject cover)
     {
-        var center = target.transform is RectTransform rect ? rect.TransformPoint(rect.rect.center) : target.transform.position;
-        return new PointerEventData(EventSystem.current) { position = center };
+        cover = null;
+        if (ExecuteEvents.GetEventHandler<IPointerClickHandler>(target) == null)
+            return Pointer(target);
+        foreach (var (x, y) in new[] { (0.5f, 0.5f), (0.25f, 0.25f), (0.75f, 0.25f), (0.25f, 0.75f), (0.75f, 0.75f) })
+        {
+            var data = Pointer(target, x, y);
+            var hits = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(data, hits);
+            var top = hits.Select(h => h.gameObject).FirstOrDefault(hit => !SetApart(hit, target));
+            if (top != null && top.transform.IsChildOf(target.transform))
+                return data;
+            cover ??= top ?? target;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// True when the hit overlaps the object only because the stand-in lays out no layout groups: their
+    /// nearest common ancestor, other than the object itself, carries one that lays out the hit's branch.
+    /// </summary>
+    static bool SetApart(GameObject hit, GameObject target)
+    {
+        Transform branch = null, ancestor = hit.transform;
+        while (ancestor != null && !target.transform.IsChildOf(ancestor))
+            (branch, ancestor) = (ancestor, ancestor.parent);
+        return ancestor != null && ancestor != target.transform && ancestor.GetComponent<LayoutGroup>() != null
+            && !(branch != null && branch.GetComponent<LayoutElement>() is { ignoreLayout: true });
+    }
+
+    /// <summary>
+    /// The object's path as the screen prints it.
+    /// </summary>
+    static string PathOf(GameObject go)
+    {
+        return (go.transform.parent == null ? "" : PathOf(go.transform.parent.gameObject) + "/") + NameWithIndex(go);
+    }
+
+    /// <summary>
+    /// A pointer on the object, at the centre or at another fraction of its rect.
+    /// </summary>
+    static PointerEventData Pointer(GameObject target, float x = 0.5f, float y = 0.5f)
+    {
+        var point = target.transform.position;
+        if (target.transform is RectTransform rect)
+        {
+            var r = rect.rect;
+            point = rect.TransformPoint(new Vector3(r.x + r.width * x, r.y + r.height * y, 0f));
+        }
+        return new PointerEventData(EventSystem.current) { position = point };
     }
 
     /// <summary>
@@ -132,7 +222,8 @@ public static class GameHost
     }
 
     /// <summary>
-    /// The screen: one line per active object that shows text, a picture or takes a click, with its path.
+    /// The screen: one line per active object that shows text, a picture or a control's value (a dropdown's
+    /// options, an input field's text) or takes a click, with its path.
     /// Objects that take a click are marked [*], those that don't take it now [-].
     /// </summary>
     public static string Screen()
@@ -164,7 +255,10 @@ public static class GameHost
                 parts.Add($"({slider.value:0.##})");
             var dropdown = go.GetComponent<TMP_Dropdown>();
             if (dropdown != null && dropdown.options.Count > dropdown.value)
-                parts.Add($"<{dropdown.options[dropdown.value].text}>");
+                parts.Add($"<{dropdown.options[dropdown.value].text}> options: " + string.Join(" | ", dropdown.options.Select(o => o.text)));
+            var field = go.GetComponent<TMP_InputField>();
+            if (field != null)
+                parts.Add("input \"" + field.text.Replace("\n", " / ") + "\"");
             if (go.GetComponents<Component>().Any(c => c is IPointerClickHandler && c is Behaviour b && b.enabled))
                 parts.Add(Clickable(go) ? "[*]" : "[-]");
         }
@@ -177,7 +271,7 @@ public static class GameHost
     static bool Clickable(GameObject go)
     {
         var selectable = go.GetComponent<Selectable>();
-        if (selectable != null && !selectable.interactable)
+        if (selectable != null && !selectable.interactable || Aim(go, out _) == null)
             return false;
         for (var t = go.transform; t != null; t = t.parent)
         {
