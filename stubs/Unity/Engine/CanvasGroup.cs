@@ -12,8 +12,5 @@ namespace UnityEngine
 
         /// <summary>Whether the subtree receives raycasts.</summary>
         public bool blocksRaycasts { get; set; } = true;
-
-        /// <summary>Whether groups higher in the hierarchy are ignored.</summary>
-        public bool ignoreParentGroups { get; set; }
     }
 }

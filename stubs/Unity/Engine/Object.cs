@@ -26,9 +26,6 @@ namespace UnityEngine
             set { if (this is Component c) c.gameObject.objName = value; else objName = value; }
         }
 
-        /// <summary>A number unique to this object.</summary>
-        public int GetInstanceID() => id;
-
         private static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 
         /// <summary>Unity equality: null and destroyed objects are equal to null.</summary>

@@ -52,7 +52,7 @@ namespace UnityEngine.EventSystems
             hits.Sort((a, b) => a.order != b.order ? b.order.CompareTo(a.order) : ComparePaths(b.path, a.path));
             foreach (var h in hits)
             {
-                raycastResults.Add(new RaycastResult { gameObject = h.g.gameObject, screenPosition = eventData.position });
+                raycastResults.Add(new RaycastResult { gameObject = h.g.gameObject });
             }
         }
 
@@ -67,7 +67,6 @@ namespace UnityEngine.EventSystems
 
         private static bool PassesFilters(Graphic g, Vector2 position)
         {
-            bool groupsApply = true;
             for (Transform t = g.transform; t != null; t = t.parent)
             {
                 foreach (var c in t.GetComponents<Component>())
@@ -75,9 +74,7 @@ namespace UnityEngine.EventSystems
                     if (c is Behaviour b && !b.enabled) continue;
                     if (c is CanvasGroup group)
                     {
-                        if (!groupsApply) continue;
                         if (!group.blocksRaycasts) return false;
-                        if (group.ignoreParentGroups) groupsApply = false;
                     }
                     else if (c is ICanvasRaycastFilter filter && !filter.IsRaycastLocationValid(position, null))
                     {

@@ -15,12 +15,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter((PointerEventData)d);
         /// <summary>Calls OnPointerExit.</summary>
         public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit((PointerEventData)d);
-        /// <summary>Calls OnBeginDrag.</summary>
-        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag((PointerEventData)d);
-        /// <summary>Calls OnDrag.</summary>
-        public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag((PointerEventData)d);
-        /// <summary>Calls OnEndDrag.</summary>
-        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag((PointerEventData)d);
 
         private static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
         {

@@ -4,8 +4,6 @@ namespace UnityEngine.UI
     /// <summary>Lays children out in a grid (inert).</summary>
     public class GridLayoutGroup : LayoutGroup
     {
-        /// <summary>Size of each cell.</summary>
-        public Vector2 cellSize = new Vector2(100f, 100f);
         /// <summary>Space between cells.</summary>
         public Vector2 spacing;
     }

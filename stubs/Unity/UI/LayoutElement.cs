@@ -5,13 +5,10 @@ namespace UnityEngine.UI
     public class LayoutElement : MonoBehaviour
     {
         [SerializeField] private float m_PreferredWidth = -1f;
-        [SerializeField] private float m_PreferredHeight = -1f;
         [SerializeField] private bool m_IgnoreLayout;
 
         /// <summary>Preferred width (-1: unset).</summary>
         public float preferredWidth { get => m_PreferredWidth; set => m_PreferredWidth = value; }
-        /// <summary>Preferred height (-1: unset).</summary>
-        public float preferredHeight { get => m_PreferredHeight; set => m_PreferredHeight = value; }
         /// <summary>Whether a parent layout group leaves this element where it is.</summary>
         public bool ignoreLayout { get => m_IgnoreLayout; set => m_IgnoreLayout = value; }
     }

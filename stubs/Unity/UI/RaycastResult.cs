@@ -6,7 +6,5 @@ namespace UnityEngine.EventSystems
     {
         /// <summary>The object hit.</summary>
         public GameObject gameObject;
-        /// <summary>The screen position of the ray.</summary>
-        public Vector2 screenPosition;
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine.UI
                 var group = t.GetComponent<CanvasGroup>();
                 if (group == null || !group.enabled) continue;
                 if (!group.interactable) return false;
-                if (group.ignoreParentGroups) break;
             }
             return true;
         }

@@ -55,9 +55,6 @@ namespace TMPro
             m_Value = 0;
         }
 
-        /// <summary>Redraws the caption (nothing to draw).</summary>
-        public void RefreshShownValue() { }
-
         private void SetValue(int input, bool sendCallback)
         {
             int v = Mathf.Clamp(input, 0, Math.Max(0, m_Options.Count - 1));

@@ -5,22 +5,14 @@ namespace TMPro
     public struct TMP_LinkInfo
     {
         private readonly string id;
-        private readonly string linkText;
-
-        /// <summary>The text that holds the link.</summary>
-        public TMP_Text textComponent;
 
         /// <summary>Creates the link info.</summary>
-        public TMP_LinkInfo(TMP_Text textComponent, string id, string linkText)
+        public TMP_LinkInfo(string id)
         {
-            this.textComponent = textComponent;
             this.id = id;
-            this.linkText = linkText;
         }
 
         /// <summary>The link id.</summary>
         public string GetLinkID() => id ?? "";
-        /// <summary>The visible text of the link.</summary>
-        public string GetLinkText() => linkText ?? "";
     }
 }

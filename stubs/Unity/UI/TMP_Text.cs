@@ -23,8 +23,6 @@ namespace TMPro
 
         /// <summary>The text, rich-text tags included.</summary>
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
-        /// <summary>Font size in points.</summary>
-        public float fontSize { get => m_fontSize; set => m_fontSize = value; }
 
         /// <summary>The shared font material (a default one when unset).</summary>
         public virtual Material fontSharedMaterial
@@ -67,7 +65,7 @@ namespace TMPro
             var links = new List<TMP_LinkInfo>();
             foreach (Match m in LinkTag.Matches(m_text))
             {
-                links.Add(new TMP_LinkInfo(this, m.Groups[1].Value, AnyTag.Replace(m.Groups[2].Value, "")));
+                links.Add(new TMP_LinkInfo(m.Groups[1].Value));
             }
             m_textInfo = new TMP_TextInfo { linkInfo = links.ToArray(), linkCount = links.Count };
             m_infoText = m_text;
