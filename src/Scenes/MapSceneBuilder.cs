@@ -121,6 +121,7 @@ public static class MapSceneBuilder
         controller.choiceGroup = UiFactory.Add<CanvasGroup>("Choices", window.transform);
         controller.choiceContainer = controller.choiceGroup.transform;
         controller.choiceButtonPrefab = Resources.Load<GameObject>("Prefabs/EventChoiceButton").GetComponent<Button>();
+        controller.eventMusic = new AudioClip { name = "Audio/Music/Event" };
         return controller;
     }
 

@@ -51,12 +51,14 @@ public static class UiFactory
     }
 
     /// <summary>
-    /// A button with an Image and a "Text" child holding its label.
+    /// A button with an Image, its click sound and a "Text" child holding its label. The sound
+    /// comes before the Button, so a button that hides its own panel still plays it.
     /// </summary>
     public static Button Button(string name, Transform parent, string label = "")
     {
         var go = Object(name, parent);
         go.AddComponent<Image>();
+        go.AddComponent<UIClickSound>();
         var button = go.AddComponent<Button>();
         Text("Text", go.transform, label);
         return button;

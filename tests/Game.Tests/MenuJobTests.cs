@@ -128,21 +128,17 @@ public class MenuJobTests
     [Fact]
     public void MusicFollowsMenuMapAndBattle()
     {
-        dir = TestGame.Reset();
-        AudioConfig audio = SharedConfig.Instance.Audio;
-        audio.menuTheme = new AudioClip { name = "MenuTheme" };
-        audio.mapMusic = new[] { new AudioClip { name = "MapTrack" } };
-        audio.battleMusic = new[] { new AudioClip { name = "BattleTrack" } };
-        GameHost.Start();
-        TestGame.Do("click Canvas/Menu/DemoIntro/OkButton");
-        Assert.Equal("MenuTheme", Heard());
+        Boot();
+        Assert.Equal("Audio/Music/MenuTheme", Heard());
+        Assert.Contains("Audio/SFX/UiClick", Played());
 
         NewRun();
-        Assert.Equal("MapTrack", Heard());
+        Assert.Equal("Audio/Music/Map", Heard());
 
         TestGame.Do("click Canvas/Map/Nodes/MapNode(Clone)#2");
         Assert.Equal(GameState.BattleState, GameManager.Instance.CurrentGameState);
-        Assert.Equal("BattleTrack", Heard());
+        Assert.Equal("Audio/Music/Battle", Heard());
+        Assert.Contains("Audio/SFX/Draw", Played());
     }
 
     [Fact]
@@ -247,6 +243,12 @@ public class MenuJobTests
 
     static AudioSource[] MusicSources() =>
         AudioManager.Instance.GetComponentsInChildren<AudioSource>().Where(s => s.name.StartsWith("Music")).ToArray();
+
+    /// <summary>
+    /// The sound effects playing.
+    /// </summary>
+    static string[] Played() =>
+        AudioManager.Instance.GetComponentsInChildren<AudioSource>().Where(s => s.name.StartsWith("SFX") && s.isPlaying).Select(s => s.clip.name).ToArray();
 
     /// <summary>
     /// The music track playing loudest.
