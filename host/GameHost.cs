@@ -18,12 +18,12 @@ public static class GameHost
     static GameObject hovered;
 
     /// <summary>
-    /// Boots the game and loads the first scene.
+    /// Boots the game and loads the first scene (MenuScene unless another is named).
     /// </summary>
-    public static void Start()
+    public static void Start(string scene = "MenuScene")
     {
         Player.Boot(typeof(GameManager).Assembly);
-        SceneManager.LoadScene("MenuScene");
+        SceneManager.LoadScene(scene);
         Player.RunUntilIdle();
     }
 

@@ -2,7 +2,7 @@ using System;
 
 // The console player: boots the game, prints the screen, then reads commands from stdin
 // (click PATH, hover PATH, key KEYCODE, wait SECONDS, screen, quit) and prints the screen after each.
-GameHost.Start();
+GameHost.Start(args.Length > 0 ? args[0] : "MenuScene");
 Console.Write(GameHost.Screen());
 string line;
 while ((line = Console.ReadLine()) != null)

@@ -603,6 +603,8 @@ public class MapManager : MonoBehaviour
 
         if (isStandalone && node == map.FinishNode)
         {
+            // The GameManager made for this mode would outlive the load and end the next map as a run.
+            Destroy(GameManager.Instance.gameObject);
             SceneManager.LoadScene(SceneManager.GetActiveScene().name);
             return;
         }

@@ -43,7 +43,9 @@ public static class MapSceneBuilder
             ("shopWindow", ShopWindow(root)),
             ("rewardWindow", RewardsWindow(root)),
             ("resourcesDisplay", resources),
-            ("metaDeckView", deckCount));
+            ("metaDeckView", deckCount),
+            ("standaloneRunData", Resources.Load<RunData>("RunData")),
+            ("standaloneConfig", Resources.Load<GameConfig>("Configs/DefaultConfig")));
         RunMenuButton(root);
 
         canvas.SetActive(true);

@@ -304,4 +304,31 @@ public class MapJobTests
         Assert.Contains("\"className\":\"Wrath\"", body);
         Assert.Contains("\"isAbandoned\":true", body);
     }
+
+    [Fact]
+    public void MapSceneAloneSimulatesItsBattlesSavesNothingAndItsFinishBringsAFreshMap()
+    {
+        string dir = TestGame.Reset();
+        GameHost.Start("MapScene");
+        Map first = Run.currentMap;
+        Assert.Equal(("100 / 100", 9), (Text("Canvas/Hud/Resources/Blood"), Run.metaDeck.Count));
+
+        MapNode node = first.Layers[1][0];
+        node.Type = NodeType.Battle;
+        EnterLayerOne();
+        Assert.True(Run.bloodShards > 0);
+        Assert.Equal(10, Run.metaDeck.Count);
+        for (node = node.LeadsTo[0]; node != first.FinishNode; node = node.LeadsTo[0])
+        {
+            node.Type = NodeType.Battle;
+            TestGame.Do("click " + Node(node));
+        }
+        string screen = TestGame.Do("click " + Node(node));
+
+        Assert.Contains("Canvas/Map/Nodes/MapNode(Clone)#1/Icon  {Start}", screen);
+        Assert.NotSame(first, Run.currentMap);
+        Assert.Equal((0, 9), (Run.bloodShards, Run.metaDeck.Count));
+        Assert.Equal(0, MetaSaveManager.Instance.Data.runsCompleted);
+        Assert.False(Directory.Exists(Path.Combine(dir, "Saves")));
+    }
 }
