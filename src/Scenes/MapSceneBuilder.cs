@@ -43,7 +43,9 @@ public static class MapSceneBuilder
             ("shopWindow", ShopWindow(root)),
             ("rewardWindow", RewardsWindow(root)),
             ("resourcesDisplay", resources),
-            ("metaDeckView", deckCount));
+            ("metaDeckView", deckCount),
+            ("standaloneRunData", Resources.Load<RunData>("RunData")),
+            ("standaloneConfig", Resources.Load<GameConfig>("Configs/DefaultConfig")));
         RunMenuButton(root);
 
         canvas.SetActive(true);
@@ -138,6 +140,7 @@ public static class MapSceneBuilder
         controller.choiceContainer = controller.choiceGroup.transform;
         controller.choiceGroup.gameObject.AddComponent<VerticalLayoutGroup>();
         controller.choiceButtonPrefab = Resources.Load<GameObject>("Prefabs/EventChoiceButton").GetComponent<Button>();
+        controller.eventMusic = new AudioClip { name = "Audio/Music/Event" };
         return controller;
     }
 
