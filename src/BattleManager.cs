@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -110,7 +111,19 @@ public class BattleManager : MonoBehaviour
         CombatLog.Instance.StartBattle();
         phase = BattlePhase.PlayerTurn;
         playerTurnManager.StartTurn();
-        // Saved at once so a Continue comes back to this battle, not to its map node.
+        // Saved once the turn's start has resolved, so a Continue comes back to this battle, not
+        // to its map node.
+        StartCoroutine(SaveOnceTurnStarted());
+    }
+
+    /// <summary>
+    /// Saves once the input returns: a card flashed at the turn's start (The Voices) holds it until
+    /// the card has been played.
+    /// </summary>
+    IEnumerator SaveOnceTurnStarted()
+    {
+        while (!animationManager.battleInteractionGroup.interactable)
+            yield return null;
         SaveBattleState();
     }
 
@@ -156,6 +169,9 @@ public class BattleManager : MonoBehaviour
             NextTurn();
         else
             playerTurnManager.ResumeFromIdle();
+        // The demo ends at turn 1 on floor 2 (PlayerTurnManager.StartTurn), after a Continue too.
+        if (DemoMode.Active && runData.currentFloor >= 2)
+            demoEndPanel.Show();
     }
 
     /// <summary>

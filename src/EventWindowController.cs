@@ -245,7 +245,10 @@ public class EventWindowController : MonoBehaviour, IPointerClickHandler
         gameObject.SetActive(false);
         onComplete?.Invoke();
         if (context.startBattle)
+        {
+            runData.RecordMapEntry(new MapHistoryEntry("EventCombat"));
             GameManager.Instance.TransitionToBattle(runData.pendingBattleType.Value);
+        }
     }
 
     void SaveEventState()

@@ -921,6 +921,7 @@ public class MapManager : MonoBehaviour
         {
             // Cache shop state for re-entry (save-scum prevention)
             cachedShopState = saveData.shopData;
+            cachedShopNode = runData.currentNode;
             // Don't restore — player will see the map and can click they node entered last to continue the shopping
         }
         else if (saveData.eventData != null)

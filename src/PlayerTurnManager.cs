@@ -425,12 +425,11 @@ public class PlayerTurnManager : MonoBehaviour
         }
         ResolvePlayedCard(card, card.runtimeCard.EffectiveTemplate.targetingSlots, true, destination);
 
-        // If resolution halted, the save and the button re-enable wait until the halted work has
-        // finished.
-        if (isHalted)
-            AddContinuation(AfterCast);
-        else
-            AfterCast();
+        // Work queued while the card resolved (Pincushion's draw) runs now, then the save and the
+        // button re-enable; if resolution halted, all of it waits until the halted work has finished.
+        AddContinuation(AfterCast);
+        if (!isHalted)
+            ResumeFromHalt();
     }
 
     public void EndTurn()

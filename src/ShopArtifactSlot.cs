@@ -30,8 +30,10 @@ public class ShopArtifactSlot : MonoBehaviour
         priceText.text = price.ToString();
 
         // The runtime instance exists only to build the view; it is never bought and is torn down
-        // in OnDestroy.
+        // in OnDestroy. The template stays linked to the instance the run owns.
+        RuntimeArtifact owned = artifact.hardcodedArtifact.artifactInstance;
         tempInstance = new RuntimeArtifact(artifact);
+        artifact.hardcodedArtifact.artifactInstance = owned;
         artifactView = tempInstance.CreateView(artifactViewContainer);
 
         artifactButton = artifactView.GetComponent<Button>();

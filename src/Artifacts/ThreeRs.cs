@@ -9,9 +9,10 @@ namespace Artifacts
         public override void OnAcquired(RunData runData, bool isNewAcquisition = false)
         {
             base.OnAcquired(runData, false);
-            // Zero means unset, so the counter is started at 1, which shows as 0 stacks.
+            // Zero means unset (a new acquisition, or a continued run, which does not save the
+            // counter), so the counter starts from the stacks, which show the counter less one.
             if (runData.consumeToLiquefyCounter == 0)
-                runData.consumeToLiquefyCounter = 1;
+                runData.consumeToLiquefyCounter = stacks + 1;
             stacks = runData.consumeToLiquefyCounter - 1;
         }
 

@@ -182,10 +182,15 @@ public class BattleJobTests
     {
         TestGame.NewRun();
         Run.AddArtifact(Resources.Load<Artifact>("Artifacts/StraightEdge"));
+        Run.AddArtifact(Resources.Load<Artifact>("Artifacts/Pincushion"));
         string screen = TestGame.Do("click " + BattleNode());
 
         Assert.Contains(PlayerPath + "/Statuses/Status(Clone)#1/Icon  {Icons/Statuses/Surge}", screen);
         Assert.Contains(PlayerPath + "/Statuses/Status(Clone)#2/Icon  {Icons/Statuses/Endurance}", screen);
+        // Pincushion: the attack played draws an attack card at once.
+        screen = Play("Strike", Regex.Match(screen, @"Canvas/Units/Enemies/\w+").Value);
+        Assert.Equal(5, HandNames(screen).Length);
+        Assert.Equal("Strike", HandNames(screen).Last());
     }
 
     [Fact]
@@ -197,6 +202,19 @@ public class BattleJobTests
         string before = BattleView(TestGame.Do("screen")) + Piles();
 
         TestGame.Do("click Canvas/RunMenuButton", "click Canvas/RunMenuOverlay(Clone)/Panel/SaveAndBackButton");
+        string screen = TestGame.Do("click Canvas/Menu/MainMenu/MainButtons/ContinueButton");
+
+        Assert.Equal(before, BattleView(screen) + Piles());
+    }
+
+    [Fact]
+    public void ContinuingRightAfterTheBattleStartsKeepsTheCardFlashedAtTheTurnStart()
+    {
+        string dir = TestGame.NewRun();
+        Run.AddArtifact(Resources.Load<Artifact>("Artifacts/TheVoices"));
+        string before = BattleView(TestGame.Do("click " + BattleNode())) + Piles();
+
+        TestGame.Restart(dir);
         string screen = TestGame.Do("click Canvas/Menu/MainMenu/MainButtons/ContinueButton");
 
         Assert.Equal(before, BattleView(screen) + Piles());

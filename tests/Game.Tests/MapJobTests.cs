@@ -45,11 +45,12 @@ public class MapJobTests
     }
 
     /// <summary>
-    /// Enters the layer-1 node as the Shrine event (Crossroads seen, the event stream reseeded so the roll shows an event).
+    /// Enters the layer-1 node as the Shrine event, or Crossroads when the Shrine is SEEN (the other
+    /// marked seen, the event stream reseeded so the roll shows an event).
     /// </summary>
-    static string EnterShrine()
+    static string EnterShrine(string seen = "Crossroads")
     {
-        Run.seenEvents.Add(Resources.Load<MapEvent>("Events/Crossroads"));
+        Run.seenEvents.Add(Resources.Load<MapEvent>("Events/" + seen));
         int seed = 0;
         do
             RNGManager.Instance.InitializeWithSeed(++seed);
@@ -149,6 +150,10 @@ public class MapJobTests
         Assert.Equal(500 - prices, Run.bloodShards);
         Assert.Contains($"Canvas/Hud/Resources/Shards  \"{500 - prices}\"", screen);
         Assert.Contains("\"Sold\"", screen);
+        // Re-entering rebuilds the sold slot; the artifact's logic still acts on the one bought.
+        TestGame.Do("click Canvas/ShopWindow/CloseButton");
+        EnterLayerOne();
+        Assert.Same(Run.artifacts.Last(), Run.artifacts.Last().template.hardcodedArtifact.artifactInstance);
     }
 
     [Fact]
@@ -164,6 +169,9 @@ public class MapJobTests
         Assert.Equal((deck, 10), (Run.metaDeck.Count, Run.bloodShards));
         TestGame.Do("click Canvas/ShopWindow/CloseButton");
 
+        Assert.Equal(before, stock(EnterLayerOne()));
+        TestGame.Do("click Canvas/ShopWindow/CloseButton", "click Canvas/RunMenuButton", "click Canvas/RunMenuOverlay(Clone)/Panel/SaveAndBackButton");
+        TestGame.Do("click Canvas/Menu/MainMenu/MainButtons/ContinueButton");
         Assert.Equal(before, stock(EnterLayerOne()));
     }
 
@@ -202,6 +210,22 @@ public class MapJobTests
         Assert.Contains("SelfhelpBook", names);
         Assert.Equal(new[] { 1, 0 }, Run.eventChoices.Select(c => c.choiceIndex));
         Assert.Equal("EventEnd", Run.mapHistory.Last().type);
+    }
+
+    [Fact]
+    public void AnEventsFightIsRecordedAsABattleOfItsOwn()
+    {
+        NewRun(NodeType.Event);
+        Run.mapHistory.Add(new MapHistoryEntry("Battle") { enemies = new() { "Ghoul" }, won = true });
+        EnterShrine(seen: "Shrine");
+
+        TestGame.Do("click " + Event + "Choices/EventChoiceButton(Clone)#1");
+
+        var history = SaveManager.Instance.Load().runData.mapHistory;
+        Assert.Equal(new[] { "Battle", "EventStart", "EventEnd", "EventCombat" }, history.Select(e => e.type));
+        Assert.Equal(new[] { "Ghoul" }, history[0].enemies);
+        Assert.True(history[0].won);
+        Assert.NotEmpty(history[3].enemies);
     }
 
     [Fact]
@@ -263,7 +287,6 @@ public class MapJobTests
     public void BeatingTheBossLeadsToFloorTwoWhereTheDemoEndsAndExitEndsTheRun()
     {
         string dir = NewRun();
-        var stats = StatsListener();
         Run.currentNode = Run.currentMap.Layers[Run.currentMap.Layers.Count - 2][0];
         SceneManager.LoadScene("MapScene");
         Player.RunUntilIdle();
@@ -279,6 +302,10 @@ public class MapJobTests
         Run.currentMap.Layers[1][0].Type = NodeType.Battle;
         string screen = EnterLayerOne();
         Assert.Contains("DemoEndPanel/Window", screen);
+        // Quitting while the panel shows and continuing brings the panel back.
+        TestGame.Restart(dir);
+        Assert.Contains("DemoEndPanel/Window", TestGame.Do("click Canvas/Menu/MainMenu/MainButtons/ContinueButton"));
+        var stats = StatsListener();
         screen = TestGame.Do("click Canvas/DemoEndPanel/Window/ExitButton");
 
         Assert.Contains("Canvas/Menu/MainMenu/MainButtons/PlayButton", screen);

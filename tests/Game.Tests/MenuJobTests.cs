@@ -234,12 +234,7 @@ public class MenuJobTests
     /// <summary>
     /// A fresh engine and game over the same save folder, booted to the menu.
     /// </summary>
-    void Restart()
-    {
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
-        GameHost.Start();
-    }
+    void Restart() => TestGame.Restart(dir);
 
     static T Control<T>(string path) => GameHost.Find(path).GetComponent<T>();
 

@@ -37,6 +37,9 @@ public class SaveRulesTests
         run.currentFloor = 2;
         run.currentBlood = 40;
         run.currentNode = run.currentMap.Layers[1][^1];
+        // Three Rs after one Consume card: its counter is not saved, its stacks are.
+        run.AddArtifact(Resources.Load<Artifact>("Artifacts/ThreeRs"));
+        (run.consumeToLiquefyCounter, run.artifacts[^1].stacks) = (2, 1);
         SaveManager.Instance.SaveCurrentState(GameState.MapState);
         string deck = string.Join(" ", run.metaDeck.Select(c => c.id + c.template.name));
         string map = Describe(run.currentMap, run.currentNode);
@@ -52,6 +55,7 @@ public class SaveRulesTests
         Assert.Equal(deck, string.Join(" ", run.metaDeck.Select(c => c.id + c.template.name)));
         Assert.Equal(run.metaDeck.Count + 1, new RuntimeCard(run.metaDeck[0].template).id);
         Assert.Equal(map, Describe(run.currentMap, run.currentNode));
+        Assert.Equal((2, 1), (run.consumeToLiquefyCounter, run.artifacts[^1].stacks));
     }
 
     [Fact]

@@ -46,6 +46,17 @@ public static class TestGame
     }
 
     /// <summary>
+    /// A fresh engine and game over the save folder DIR, booted to the menu, as when the host is
+    /// started again.
+    /// </summary>
+    public static void Restart(string dir)
+    {
+        Reset();
+        Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
+        GameHost.Start();
+    }
+
+    /// <summary>
     /// A fresh game with a run started through the menu: "Wrath", or the tutorial class when the
     /// tutorial toggle is left on. Returns the test's save folder.
     /// </summary>
