@@ -46,6 +46,18 @@ public static class TestGame
     }
 
     /// <summary>
+    /// A fresh engine and game over the save folder DIR, booted to the menu with the demo intro
+    /// dismissed, as when the host is started again.
+    /// </summary>
+    public static void Restart(string dir)
+    {
+        Reset();
+        Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
+        GameHost.Start();
+        Do("click Canvas/Menu/DemoIntro/OkButton");
+    }
+
+    /// <summary>
     /// A fresh game with a run started through the menu: "Wrath", or the tutorial class when the
     /// tutorial toggle is left on. Returns the test's save folder.
     /// </summary>
