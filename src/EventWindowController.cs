@@ -234,7 +234,8 @@ public class EventWindowController : MonoBehaviour, IPointerClickHandler
 
     /// <summary>
     /// The run is saved without the event first, so a reload does not reopen a finished event. A
-    /// battle set by an effect is entered after onComplete, once the map has recorded the event's end.
+    /// battle set by an effect is entered after onComplete, once the map has recorded the event's end,
+    /// as the map starts its own (simulated on a standalone map).
     /// </summary>
     void Close()
     {
@@ -247,7 +248,7 @@ public class EventWindowController : MonoBehaviour, IPointerClickHandler
         if (context.startBattle)
         {
             runData.RecordMapEntry(new MapHistoryEntry("EventCombat"));
-            GameManager.Instance.TransitionToBattle(runData.pendingBattleType.Value);
+            mapManager.StartBattle(runData.currentNode, runData.pendingBattleType.Value);
         }
     }
 

@@ -755,7 +755,7 @@ public class MapManager : MonoBehaviour
         return availableEvents[randomIndex];
     }
 
-    private void StartBattle(MapNode node, BattleType battleType)
+    public void StartBattle(MapNode node, BattleType battleType)
     {
         if (isStandalone)
         {

@@ -340,9 +340,11 @@ public class MapJobTests
         Map first = Run.currentMap;
         Assert.Equal(("100 / 100", 9), (Text("Canvas/Hud/Resources/Blood"), Run.metaDeck.Count));
 
+        // The Crossroads fight is simulated as the map's own battles are.
         MapNode node = first.Layers[1][0];
-        node.Type = NodeType.Battle;
-        EnterLayerOne();
+        node.Type = NodeType.Event;
+        EnterShrine(seen: "Shrine");
+        TestGame.Do("click " + Event + "Choices/EventChoiceButton(Clone)#1");
         Assert.True(Run.bloodShards > 0);
         Assert.Equal(10, Run.metaDeck.Count);
         for (node = node.LeadsTo[0]; node != first.FinishNode; node = node.LeadsTo[0])
