@@ -101,7 +101,7 @@ public static class BattleSceneBuilder
 
         // DemoEndPanel.Show finds "Window" and "Window/ExitButton"; the body is the first text.
         var demoEnd = UiFactory.Add<DemoEndPanel>("DemoEndPanel", root, active: false);
-        UiFactory.Stretch(demoEnd);
+        UiFactory.Stretch(demoEnd.gameObject.AddComponent<Image>());
         Transform window = UiFactory.Image("Window", demoEnd.transform).transform;
         UiFactory.Text("Text", window);
         UiFactory.Button("ExitButton", window);

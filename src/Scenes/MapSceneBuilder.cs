@@ -126,11 +126,14 @@ public static class MapSceneBuilder
             ("confirmButtonText", UiFactory.Label(ok)));
     }
 
-
+    /// <summary>
+    /// The event, rest and shop windows each cover the map, so their backdrop takes the clicks meant
+    /// for the nodes under them.
+    /// </summary>
     static EventWindowController EventWindow(Transform parent)
     {
         var window = UiFactory.Object("EventWindow", parent, active: false);
-        window.AddComponent<Image>();
+        UiFactory.Stretch(window.AddComponent<Image>());
         window.AddComponent<VerticalLayoutGroup>();
         var controller = window.AddComponent<EventWindowController>();
         controller.eventImage = UiFactory.Image("Image", window.transform);
@@ -147,6 +150,7 @@ public static class MapSceneBuilder
     static RestWindowController RestWindow(Transform parent)
     {
         var window = UiFactory.Object("RestWindow", parent, active: false);
+        UiFactory.Stretch(window.AddComponent<Image>());
         window.AddComponent<VerticalLayoutGroup>();
         var controller = window.AddComponent<RestWindowController>();
         var title = UiFactory.Text("Title", window.transform);
@@ -166,7 +170,7 @@ public static class MapSceneBuilder
     {
         var window = UiFactory.Object("ShopWindow", parent, active: false);
         var t = window.transform;
-        window.AddComponent<Image>();
+        UiFactory.Stretch(window.AddComponent<Image>());
         window.AddComponent<VerticalLayoutGroup>();
         var shop = window.AddComponent<ShopWindowController>();
         var title = UiFactory.Text("Title", t);

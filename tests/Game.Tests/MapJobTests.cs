@@ -185,6 +185,8 @@ public class MapJobTests
         Card upgraded = first.template.UpgradedVersion;
 
         Assert.Contains("Blood  \"55 / 100\"", EnterLayerOne());
+        // The window covers the map: the next node cannot be taken before leaving.
+        Assert.Contains(Node(Run.currentNode.LeadsTo[0]) + "  [-]", GameHost.Screen());
         Assert.Contains("Blood  \"75 / 100\"", TestGame.Do("click Canvas/RestWindow/HealButton"));
         TestGame.Do("click Canvas/RestWindow/UpgradeButton", "click Canvas/DeckViewWindow(Clone)/Cards/Card(Clone)#1");
         TestGame.Do("click Canvas/DeckViewWindow(Clone)/ConfirmButton");
@@ -302,6 +304,7 @@ public class MapJobTests
         Run.currentMap.Layers[1][0].Type = NodeType.Battle;
         string screen = EnterLayerOne();
         Assert.Contains("DemoEndPanel/Window", screen);
+        Assert.Contains("Canvas/Battle/EndTurnButton  [-]", screen);
         // Quitting while the panel shows and continuing brings the panel back.
         TestGame.Restart(dir);
         Assert.Contains("DemoEndPanel/Window", TestGame.Do("click Canvas/Menu/MainMenu/MainButtons/ContinueButton"));
