@@ -185,6 +185,19 @@ public class BattleManager : MonoBehaviour
         unit.maximumBlood = data.maximumBlood;
         foreach (UnitSaveData.StatusSaveData status in data.statuses)
             unit.ApplyStatus(AssetLookup.GetStatusByGuid(status.statusGuid), status.stacks);
+        // A status that gives another as it attaches (Wealthy's Block) gave it anew: the saved
+        // statuses and stacks stand.
+        foreach (Status status in unit.statuses.ToList())
+        {
+            UnitSaveData.StatusSaveData saved = data.statuses.FirstOrDefault(s => s.statusGuid == status.guid);
+            if (saved == null)
+                unit.RemoveStatus(status);
+            else
+            {
+                status.Stacks = saved.stacks;
+                status.UpdateView();
+            }
+        }
         unit.currentBlood = data.currentBlood;
         unit.shield = data.shield;
         unit.view.UpdateBloodBar();

@@ -206,8 +206,10 @@ public class BattleJobTests
     [Fact]
     public void ContinuingMidBattleRestoresPilesBloodStatusesAndEnemies()
     {
-        EnterBattle();
-        Play("Hex", GhoulPath);
+        // The Bandit's Wealthy gives it Block as it attaches.
+        EnterBattle("Bandits");
+        Play("Hex", "Canvas/Units/Enemies/Bandit");
+        Play("Strike", "Canvas/Units/Enemies/Bandit");
         Play("Defend");
         string before = BattleView(TestGame.Do("screen")) + Piles();
 
