@@ -412,12 +412,13 @@ public static class MapSceneBuilder
     }
 
     /// <summary>
-    /// A Button with a "Text" label and the tooltip of the choice's effects.
+    /// A Button with its click sound, a "Text" label and the tooltip of the choice's effects.
     /// </summary>
     static Button EventChoiceButton()
     {
         var root = Prefab("EventChoiceButton");
         root.AddComponent<Image>();
+        root.AddComponent<UIClickSound>();
         var button = root.AddComponent<Button>();
         UiFactory.Text("Text", root.transform);
         root.AddComponent<EventChoiceTooltipHandler>();
