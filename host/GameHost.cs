@@ -41,6 +41,9 @@ public static class GameHost
             case "click":
                 Click(arg);
                 break;
+            case "rightclick":
+                Click(arg, PointerEventData.InputButton.Right);
+                break;
             case "hover":
                 Hover(arg);
                 break;
@@ -75,19 +78,49 @@ public static class GameHost
     /// <summary>
     /// Clicks the active object at PATH as a mouse does: the pointer moves onto it, the button goes
     /// down for a frame, then the click goes to the first handler up from the object. The click is
-    /// refused, saying what covers the object, where Unity's event system would not send it there.
+    /// refused, saying what covers the object, where Unity's event system would not send it there; the
+    /// pointer then stays where it was. With no PATH the click lands on the ground: the first point of
+    /// the screen where no UI object takes the pointer.
     /// </summary>
-    public static void Click(string path)
+    public static void Click(string path, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
     {
-        var target = Hover(path);
-        var data = Aim(target, out var cover)
-            ?? throw new ArgumentException(cover == target ? $"{path} takes no pointer" : $"{path} is covered by {PathOf(cover)}");
-        Input.SetMousePosition(data.position);
-        Input.SimulateMouseButtonDown(0);
+        GameObject target = path == "" ? null : Find(path) ?? throw new ArgumentException($"no active object at {path}");
+        GameObject cover = null, previous = hovered;
+        Vector2 position = Input.mousePosition;
+        // The pointer leaves what it was on before the event system looks under it.
+        MoveTo(null, position);
+        var data = target == null ? Ground() : Aim(target, out cover);
+        if (data == null)
+        {
+            MoveTo(previous, position);
+            throw new ArgumentException(target == null ? "no point of the screen is free of UI objects"
+                : cover == target ? $"{path} takes no pointer" : $"{path} is covered by {PathOf(cover)}");
+        }
+        MoveTo(target, data.position);
+        Input.SimulateMouseButtonDown((int)button);
         Player.RunFrame();
-        data.button = PointerEventData.InputButton.Left;
+        if (target == null)
+            return;
+        data.button = button;
         data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+    }
+
+    /// <summary>
+    /// A pointer on the first point of a 10 x 10 grid over the screen where no raycast hits; else null.
+    /// </summary>
+    static PointerEventData Ground()
+    {
+        var hits = new List<RaycastResult>();
+        for (float y = 0.95f; y > 0f; y -= 0.1f)
+            for (float x = 0.05f; x < 1f; x += 0.1f)
+            {
+                var data = new PointerEventData(EventSystem.current) { position = new Vector2(UnityEngine.Screen.width * x, UnityEngine.Screen.height * y) };
+                EventSystem.current.RaycastAll(data, hits);
+                if (hits.Count == 0)
+                    return data;
+            }
+        return null;
     }
 
     /// <summary>
@@ -121,20 +154,27 @@ public static class GameHost
     /// <summary>
     /// Moves the pointer onto the active object at PATH (leaving the one it was on).
     /// </summary>
-    public static GameObject Hover(string path)
+    public static void Hover(string path)
     {
         var target = Find(path) ?? throw new ArgumentException($"no active object at {path}");
-        if (hovered != target)
-        {
-            var data = Pointer(target);
-            if (hovered != null)
-                ExecuteEvents.ExecuteHierarchy(hovered, data, ExecuteEvents.pointerExitHandler);
-            hovered = target;
-            Input.SetMousePosition(data.position);
-            data.pointerEnter = target;
+        MoveTo(target, Pointer(target).position);
+    }
+
+    /// <summary>
+    /// Moves the pointer to the position on the target (null: on no object), leaving the one it was on.
+    /// </summary>
+    static void MoveTo(GameObject target, Vector2 position)
+    {
+        Input.SetMousePosition(position);
+        if (hovered == target)
+            return;
+        var data = new PointerEventData(EventSystem.current) { position = position };
+        if (hovered != null)
+            ExecuteEvents.ExecuteHierarchy(hovered, data, ExecuteEvents.pointerExitHandler);
+        hovered = target;
+        data.pointerEnter = target;
+        if (target != null)
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerEnterHandler);
-        }
-        return target;
     }
 
     /// <summary>

@@ -164,6 +164,8 @@ public class BattleManager : MonoBehaviour
         }
 
         StartArtifacts();
+        // The piles were rebuilt before the artifacts started; their texts count them now.
+        cardManager.MarkAllCardsDirty();
         CombatLog.Instance.StartBattle();
         if (phase == BattlePhase.EnemyTurn)
             NextTurn();
@@ -180,13 +182,15 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     void RestoreUnit(RuntimeBattleUnit unit, UnitSaveData data)
     {
+        // A status the unit spawned with stays attached (Wealthy's penalty is added once).
         foreach (Status status in unit.statuses.ToList())
-            unit.RemoveStatus(status);
+            if (data.statuses.All(s => s.statusGuid != status.guid))
+                unit.RemoveStatus(status);
         unit.maximumBlood = data.maximumBlood;
         foreach (UnitSaveData.StatusSaveData status in data.statuses)
-            unit.ApplyStatus(AssetLookup.GetStatusByGuid(status.statusGuid), status.stacks);
-        // A status that gives another as it attaches (Wealthy's Block) gave it anew: the saved
-        // statuses and stacks stand.
+            if (unit.statuses.All(s => s.guid != status.statusGuid))
+                unit.ApplyStatus(AssetLookup.GetStatusByGuid(status.statusGuid), status.stacks);
+        // A status that gives another as it attaches gave it anew: the saved statuses and stacks stand.
         foreach (Status status in unit.statuses.ToList())
         {
             UnitSaveData.StatusSaveData saved = data.statuses.FirstOrDefault(s => s.statusGuid == status.guid);

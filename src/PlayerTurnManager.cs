@@ -403,6 +403,8 @@ public class PlayerTurnManager : MonoBehaviour
         if (bloodPrice > 0)
         {
             cardManager.bloodPricePayer.Pay(unitManager.player, bloodPrice, card.runtimeCard.EffectiveTemplate.Name);
+            // A price that killed the player ended the run.
+            if (battleManager.runData.triggers == null) return;
             battleManager.runData.triggers.Fire(new BloodPricePaidTriggerArgs(bloodPrice));
         }
 

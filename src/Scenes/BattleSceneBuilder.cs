@@ -66,9 +66,8 @@ public static class BattleSceneBuilder
         turns.endTurnButton.onClick.AddListener(turns.EndTurn);
         battle.playerTurnManager = turns;
 
-        // The choice window's backdrop takes the clicks meant for the battle under it.
         var choices = UiFactory.Add<ChoicesPlace>("Choices", root, active: false);
-        UiFactory.Stretch(choices.gameObject.AddComponent<Image>());
+        UiFactory.Stretch(choices);
         choices.originalCardPlace = Area("OriginalCard", choices.transform, 0.45f, 0.6f, 0.55f, 0.9f);
         choices.choiceContainer = Area("ChoiceCards", choices.transform, 0.2f, 0.25f, 0.8f, 0.55f);
         choices.choiceContainer.gameObject.AddComponent<HorizontalLayoutGroup>();
@@ -140,6 +139,8 @@ public static class BattleSceneBuilder
 
         var crypt = UiFactory.Add<Image>("Crypt", null, active: false);
         UiFactory.Stretch(crypt);
+        // The battle's ground: a click there lands on no UI object.
+        crypt.raycastTarget = false;
         crypt.gameObject.AddComponent<EnvironmentId>().guid = "env-crypt";
         Player.RegisterResource("Prefabs/Environments/Crypt", crypt.gameObject);
 

@@ -204,12 +204,17 @@ public class BattleJobTests
     }
 
     [Fact]
-    public void ContinuingMidBattleRestoresPilesBloodStatusesAndEnemies()
+    public void ContinuingMidBattleRestoresPilesBloodStatusesEnemiesAndCardTexts()
     {
-        // The Bandit's Wealthy gives it Block as it attaches.
-        EnterBattle("Bandits");
+        // The Bandit's Wealthy gives it Block as it attaches; Stuttering Skull adds a hit to Strike+'s text.
+        TestGame.NewRun();
+        Run.AddArtifact(Resources.Load<Artifact>("Artifacts/StutteringSkull"));
+        Run.AddCard(AssetLookup.GetCard("Strike+"));
+        Run.pendingBattlePreset = Resources.Load<BattlePreset>("Presets/Bandits");
+        Run.tutorialHooks = new TutorialHooks();
+        DrawFirst("Hex", "Strike+", "Defend");
+        TestGame.Do("click " + BattleNode());
         Play("Hex", "Canvas/Units/Enemies/Bandit");
-        Play("Strike", "Canvas/Units/Enemies/Bandit");
         Play("Defend");
         string before = BattleView(TestGame.Do("screen")) + Piles();
 
@@ -217,6 +222,28 @@ public class BattleJobTests
         string screen = TestGame.Do("click Canvas/Menu/MainMenu/MainButtons/ContinueButton");
 
         Assert.Equal(before, BattleView(screen) + Piles());
+        // Killed, the Bandit pays its 20 shards on top of the battle's 20.
+        Object.FindFirstObjectByType<BattleManager>().unitManager.enemies[0].currentBlood = 1;
+        Play("Strike+", "Canvas/Units/Enemies/Bandit");
+        Assert.Equal("40", Text("Canvas/RewardsWindow/Panel/Shards/Amount"));
+    }
+
+    [Fact]
+    public void ABloodPriceThatKillsThePlayerEndsTheRun()
+    {
+        EnterBattle();
+        SharedConfig.Instance.Debug.StatsEndpointUrl = null;
+        PlayerSettingsManager.Instance.Settings.allowDyingFromBloodPrice = true;
+        Object.FindFirstObjectByType<BattleManager>().unitManager.player.currentBlood = Run.currentBlood = 1;
+        System.IO.TextWriter stderr = System.Console.Error;
+        var errors = new System.IO.StringWriter();
+        System.Console.SetError(errors);
+
+        string screen = Play("Defend");
+        System.Console.SetError(stderr);
+        Assert.DoesNotContain("Exception", errors.ToString());
+        Assert.Contains("Canvas/Menu/MainMenu/MainButtons/PlayButton", screen);
+        Assert.Null(SaveManager.Instance.Load());
     }
 
     [Fact]
@@ -259,6 +286,8 @@ public class BattleJobTests
         const string Text1 = "Canvas/TutorialOverlay(Clone)/Texts/TutorialText(Clone)";
         Assert.StartsWith("Welcome!", Text(Text1));
         Assert.EndsWith("covered by Canvas/TutorialOverlay(Clone)", Refused("click " + BattleNode()));
+        // The refused click left the pointer where it was: no node tooltip.
+        Assert.DoesNotContain("TextTooltip", TestGame.Do("wait 1"));
 
         TestGame.Do("click Canvas/TutorialOverlay(Clone)");
         Assert.StartsWith("Click the battle node", Text(Text1));
@@ -271,7 +300,14 @@ public class BattleJobTests
         TestGame.Do("click Canvas/TutorialOverlay(Clone)");
         Assert.StartsWith("Play a card", Text(Text1));
         TestGame.Do("click Canvas/Battle/Hand/Cards/Card(Clone)#1");
-        Assert.EndsWith("covered by Canvas/Choices", Refused("click Canvas/Battle/EndTurnButton"));
+        // A right click, or a left click on the battle's ground, puts Duality back in the hand unpaid.
+        foreach (string cancel in new[] { "rightclick", "click" })
+        {
+            Assert.Equal("Duality", HandNames(TestGame.Do(cancel))[0]);
+            Assert.Null(GameHost.Find("Canvas/Choices"));
+            Assert.Equal("100 / 100", Text("Canvas/Hud/Resources/Blood"));
+            TestGame.Do("click Canvas/Battle/Hand/Cards/Card(Clone)#1");
+        }
         TestGame.Do("click Canvas/Choices/ChoiceCards/Card(Clone)#2");
         Assert.Equal("20", Text(PlayerPath + "/Shield/Text"));
         Assert.StartsWith("When you are done, end your turn", Text(Text1));
