@@ -111,10 +111,10 @@ public static class GameHost
     /// </summary>
     static PointerEventData Ground()
     {
-        var hits = new List<RaycastResult>();
         for (float y = 0.95f; y > 0f; y -= 0.1f)
             for (float x = 0.05f; x < 1f; x += 0.1f)
             {
+                var hits = new List<RaycastResult>();
                 var data = new PointerEventData(EventSystem.current) { position = new Vector2(UnityEngine.Screen.width * x, UnityEngine.Screen.height * y) };
                 EventSystem.current.RaycastAll(data, hits);
                 if (hits.Count == 0)
