@@ -383,8 +383,8 @@ public class AudioManager : MonoBehaviour
         float elapsed = 0f;
 
         float fromStartVolume = from.volume;
-        // The target is read once at the start; volume changes made during the fade are applied
-        // only by ApplySettings.
+        // The target is read again each frame, so a mute or volume change made during the fade
+        // holds.
         float targetVolume = mute ? 0f : musicVolume;
 
         // Equal-power crossfade: cos + sin of the same angle keep cos^2 + sin^2 = 1, so
@@ -394,6 +394,7 @@ public class AudioManager : MonoBehaviour
             // Clamped delta: a frame spike would otherwise jump the fade arbitrarily far.
             elapsed += Mathf.Min(Time.unscaledDeltaTime, 0.02f);
             float t = Mathf.Clamp01(elapsed / duration);
+            targetVolume = mute ? 0f : musicVolume;
 
             from.volume = Mathf.Cos(t * Mathf.PI / 2f) * fromStartVolume;
             to.volume = Mathf.Sin(t * Mathf.PI / 2f) * targetVolume;
@@ -404,7 +405,7 @@ public class AudioManager : MonoBehaviour
         // The final values are set exactly, since the clamped steps can end just short of t = 1.
         from.volume = 0f;
         from.Stop();
-        to.volume = targetVolume;
+        to.volume = mute ? 0f : musicVolume;
 
         crossfadeCoroutine = null;
     }

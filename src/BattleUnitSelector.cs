@@ -11,8 +11,9 @@ public class BattleUnitSelector : AbstractHighlightSelector
         if (bm == null)
             return null;
 
-        // Only the first enemy is used; with an empty enemies list this indexing throws rather
-        // than returning null.
+        // Only the first enemy is used; with an empty enemies list there is nothing to resolve.
+        if (isEnemy && bm.unitManager.enemies.Count == 0)
+            return null;
         RuntimeBattleUnit unit = isEnemy ? bm.unitManager.enemies[0] : bm.unitManager.player;
         return unit.view.GetComponent<RectTransform>();
     }

@@ -354,8 +354,8 @@ public class CardAnimator : MonoBehaviour
         Vector3 midPos = playSpace.position;
         Vector3 destPos = destinationPile.position;
 
-        // QueueAnimation is given done, which is called only from OnComplete; a killed sequence
-        // never calls done.
+        // QueueAnimation is given done, which OnKill calls once the sequence ends, whether it
+        // completes or is killed.
         card.QueueAnimation(done =>
         {
             // Set up card at draw pile position on animation layer
@@ -387,12 +387,14 @@ public class CardAnimator : MonoBehaviour
             // Linked to the card so it is killed with it
             Sequence seq = DOTween.Sequence().SetLink(card.gameObject);
             activeFlashSequences.Add(seq);
+            bool midpointReached = false;
             seq.Append(card.transform.DOMove(midPos, moveDuration).SetEase(Ease.OutCubic));
             seq.Join(card.transform.DOScale(1f, moveDuration).SetEase(Ease.OutCubic));
             seq.Append(overlayImage.DOFade(0.8f, whiteDuration * 0.5f));
             seq.Append(overlayImage.DOFade(0f, whiteDuration * 0.5f));
             seq.AppendCallback(() =>
             {
+                midpointReached = true;
                 UnityEngine.Object.Destroy(overlayObj);
                 animationManager.UnlockInput();
                 // onMidpoint runs after the flash and before the card leaves the center, so
@@ -428,11 +430,20 @@ public class CardAnimator : MonoBehaviour
                 card.transform.SetParent(destinationPile, false);
                 card.transform.localPosition = Vector3.zero;
                 card.transform.localScale = Vector3.one;
-                done();
             });
 
-            // Track in activeFlashSequences for FF/KillAll
-            seq.OnKill(() => activeFlashSequences.Remove(seq));
+            // Track in activeFlashSequences for FF/KillAll; a kill before the midpoint still
+            // releases the overlay and the input lock.
+            seq.OnKill(() =>
+            {
+                activeFlashSequences.Remove(seq);
+                if (!midpointReached)
+                {
+                    UnityEngine.Object.Destroy(overlayObj);
+                    animationManager.UnlockInput();
+                }
+                done();
+            });
         });
     }
 
@@ -539,6 +550,7 @@ public class CardAnimator : MonoBehaviour
             // === Phase 1: Card moves to center ===
             Sequence seq = DOTween.Sequence().SetLink(card.gameObject);
             activeFlashSequences.Add(seq);
+            bool midpointReached = false;
             seq.Append(card.transform.DOMove(midPos, moveDuration).SetEase(Ease.OutCubic));
             seq.Join(card.transform.DOScale(0.9f, moveDuration).SetEase(Ease.OutCubic));
             seq.AppendCallback(() =>
@@ -568,6 +580,7 @@ public class CardAnimator : MonoBehaviour
             seq.Append(flashImage.DOFade(0f, whiteDuration * 0.5f));
             seq.AppendCallback(() =>
             {
+                midpointReached = true;
                 UnityEngine.Object.Destroy(flashOverlay);
                 UnityEngine.Object.Destroy(bg);
                 foreach (CardView branchView in choiceViews)
@@ -608,10 +621,21 @@ public class CardAnimator : MonoBehaviour
                 card.transform.SetParent(destinationPile, false);
                 card.transform.localPosition = Vector3.zero;
                 card.transform.localScale = Vector3.one;
-                done();
             });
 
-            seq.OnKill(() => activeFlashSequences.Remove(seq));
+            // A kill before the midpoint still removes the preview and releases the input lock.
+            seq.OnKill(() =>
+            {
+                activeFlashSequences.Remove(seq);
+                if (!midpointReached)
+                {
+                    UnityEngine.Object.Destroy(bg);
+                    foreach (CardView branchView in choiceViews)
+                        UnityEngine.Object.Destroy(branchView.gameObject);
+                    animationManager.UnlockInput();
+                }
+                done();
+            });
         });
     }
 

@@ -311,10 +311,13 @@ public class DeckViewWindow : MonoBehaviour, IPointerClickHandler
         // again without its new cards being wiped.
         ClearCards();
         gameObject.SetActive(false);
+        // This session's completion is taken first, so a callback that opens a new session does
+        // not replace it.
+        Action completed = onCompleted;
 
         onConfirmed?.Invoke(selected);
         // onCompleted always follows onConfirmed, matching the Close path.
-        onCompleted?.Invoke();
+        completed?.Invoke();
     }
 
     /// <summary>

@@ -48,7 +48,7 @@ public class Enemy : MonoBehaviour
         // Shield is lost before turn-start triggers run, so those triggers see the shield already
         // gone.
         unit.LoseShield();
-        UnitTriggers.Inject(unit.TurnStartingTrigger, new TurnStartingTriggerArgs(0));
+        UnitTriggers.Inject(unit.TurnStartingTrigger, new TurnStartingTriggerArgs(turnsTaken + 1));
 
         Status sleepStatus = unit.FindStatusByName("Sleep");
         if (sleepStatus != null)

@@ -140,11 +140,17 @@ public class GetShieldGetter : AbstractGetter
 {
     public UnitSource source;
 
+    protected override int GetValueInternal(ActionExecutionContext ctx)
+    {
+        // The context-only call has no target, so only Caster source can produce non-zero.
+        return GetValueInternal(ctx, (RuntimeBattleUnit)null);
+    }
+
     protected override int GetValueInternal(ActionExecutionContext ctx, RuntimeBattleUnit unitTarget)
     {
         // Caster source ignores the given target; with no target passed, unitTarget is null.
-        RuntimeBattleUnit runtimeUnitTarget = source == UnitSource.Caster ? ctx.Caster : unitTarget;
-        return runtimeUnitTarget.shield;
+        RuntimeBattleUnit runtimeUnitTarget = source == UnitSource.Caster ? ctx?.Caster : unitTarget;
+        return runtimeUnitTarget?.shield ?? 0;
     }
 }
 
@@ -157,9 +163,14 @@ public class GetBloodGetter : AbstractGetter
     public UnitSource source;
     public BloodType type;
 
+    protected override int GetValueInternal(ActionExecutionContext ctx)
+    {
+        return GetValueInternal(ctx, (RuntimeBattleUnit)null);
+    }
+
     protected override int GetValueInternal(ActionExecutionContext ctx, RuntimeBattleUnit unitTarget)
     {
-        RuntimeBattleUnit runtimeUnitTarget = source == UnitSource.Caster ? ctx.Caster : unitTarget;
+        RuntimeBattleUnit runtimeUnitTarget = source == UnitSource.Caster ? ctx?.Caster : unitTarget;
         if (runtimeUnitTarget == null) return 0;
 
         return type switch
@@ -335,7 +346,7 @@ public class EnemyCountGetter : AbstractGetter
 
     protected override int GetValueInternal(RuntimeCard selfCard, BattleManager battleManager)
     {
-        return battleManager.unitManager.enemies.Count;
+        return battleManager?.unitManager.enemies.Count ?? 0;
     }
 }
 
@@ -386,8 +397,8 @@ public class ModifierStackGetter : AbstractGetter
 
     private int GetStacks(RuntimeCard card)
     {
-        // Compares the modifier template by reference; an absent modifier gives 0 stacks.
-        return card.modifiers.Find(m => m.template == modifier)?.stacks ?? 0;
+        // Compares the modifier template by reference; an absent modifier or card gives 0 stacks.
+        return card?.modifiers.Find(m => m.template == modifier)?.stacks ?? 0;
     }
 
     protected override int GetValueInternal(ActionExecutionContext ctx)

@@ -75,7 +75,8 @@ public class HandCardInteractionHandler : MonoBehaviour, IPointerEnterHandler, I
             eventData.pointerDrag = null;
             return;
         }
-        if (!CheckPlayability()) {
+        // As with a click, no drag starts while another card is in play.
+        if (cardManager.cardInPlay != null || !CheckPlayability()) {
             eventData.pointerDrag = null;
             return;
         }

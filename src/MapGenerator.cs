@@ -140,11 +140,11 @@ public class MapGenerator
                     .ToList();
                 paths[p][1] = validRows[rng.Next(validRows.Count)];
             }
-            else if (p <= 1)
+            else if (p == 0)
             {
                 paths[p][1] = rng.Next(gridHeight);
             }
-            else
+            else if (p > 1)
             {
                 paths[p][1] = rng.Next(gridHeight);
             }

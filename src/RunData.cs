@@ -38,10 +38,11 @@ public class RuntimeArtifact
     public void UpdateView()
     {
         // Does nothing without a view or when running headless; while an animation manager is
-        // active the stack refresh is deferred so it shows in step with queued animations.
+        // active the stack refresh is deferred so it shows in step with queued animations, and
+        // skipped if the view is gone by then.
         if (!view || AnimationManager.Headless) return;
         if (AnimationManager.Active != null)
-            AnimationManager.Active.DeferVisual(() => view.UpdateStacks());
+            AnimationManager.Active.DeferVisual(() => { if (view) view.UpdateStacks(); });
         else
             view.UpdateStacks();
     }

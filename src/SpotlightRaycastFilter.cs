@@ -54,10 +54,10 @@ public class SpotlightRaycastFilter : MonoBehaviour, ICanvasRaycastFilter, IPoin
 
     void Update()
     {
-        // Passing null sends no exit event and only forgets the hovered object.
+        // With no holes the hovered object gets its exit event and is forgotten.
         if (holes == null || holes.Length == 0)
         {
-            ClearHover(null);
+            ClearHover(new PointerEventData(EventSystem.current) { position = Input.mousePosition });
             return;
         }
 

@@ -73,8 +73,9 @@ public class TooltipDisplay
 
         var animConfig = SharedConfig.Instance.Animation;
         float fadeDuration = animConfig.TooltipFadeInDuration;
+        // Like the delay, the fade ignores Time.timeScale.
         fadeTween = canvasGroup.DOFade(1f, fadeDuration)
-            .SetLink(currentView.GameObject);
+            .SetLink(currentView.GameObject).SetUpdate(true);
     }
 
     private void PositionAtAnchor()

@@ -63,14 +63,14 @@ public class UIEffectController : MonoBehaviour {
                 float nx = x / (float)size * scale;
                 float ny = y / (float)size * scale;
                 // u and v run from 0 toward 1, so at x=0 the result is n00 alone and near x=255 it
-                // is almost all n10, which is the same field one period further on.
+                // is almost all n10, the same field one period back, which matches x=0.
                 float u = x / (float)size;
                 float v = y / (float)size;
 
                 float n00 = Mathf.PerlinNoise(offsetX + nx, offsetY + ny);
-                float n10 = Mathf.PerlinNoise(offsetX + nx + scale, offsetY + ny);
-                float n01 = Mathf.PerlinNoise(offsetX + nx, offsetY + ny + scale);
-                float n11 = Mathf.PerlinNoise(offsetX + nx + scale, offsetY + ny + scale);
+                float n10 = Mathf.PerlinNoise(offsetX + nx - scale, offsetY + ny);
+                float n01 = Mathf.PerlinNoise(offsetX + nx, offsetY + ny - scale);
+                float n11 = Mathf.PerlinNoise(offsetX + nx - scale, offsetY + ny - scale);
 
                 float top = Mathf.Lerp(n00, n10, u);
                 float bottom = Mathf.Lerp(n01, n11, u);

@@ -131,6 +131,9 @@ public class UnitAnimator : MonoBehaviour
         }
         
         var fullSequence = DOTween.Sequence();
+        // The callbacks keep this recording's beats, which a later recording replaces in
+        // playingBeats.
+        List<BeatData> sequenceBeats = playingBeats;
         for (int i = 0; i < playingBeats.Count; i++)
         {
             bool isLastBeat = i == playingBeats.Count - 1;
@@ -140,7 +143,7 @@ public class UnitAnimator : MonoBehaviour
             fullSequence.Append(spriteRect.DOAnchorPosX(targetX, springDuration)
                 .SetEase(Ease.OutCubic));
             fullSequence.AppendCallback(() => {
-                PlayBeat(playingBeats[beatIndex]);
+                PlayBeat(sequenceBeats[beatIndex]);
                 // beatsPlayed lets FastForward resume from the first beat not yet shown.
                 beatsPlayed = beatIndex + 1;
             });
@@ -173,8 +176,12 @@ public class UnitAnimator : MonoBehaviour
         // FastForward.
         fullSequence.SetLink(casterView.gameObject);
         fullSequence.OnKill(() => {
-            activeSequence = null;
-            playingBeats = null;
+            // A later recording's sequence and beats are left to it.
+            if (activeSequence == fullSequence)
+            {
+                activeSequence = null;
+                playingBeats = null;
+            }
             if (casterView != null)
                 casterView.KillSpring();
             if (blocking) animationManager.UnlockInput();

@@ -22,7 +22,7 @@ public class AllIn : HardcodedStatus {
         // The trigger hands out its nonce before the handler runs, so the handler can record it
         // and Detach can unregister this one-shot hook. Card modifiers added to attack cards are
         // not removed here.
-        self.TurnEndingTrigger.AddWithNonce((turnEndingNonce) => {
+        detacherNonce = self.TurnEndingTrigger.AddWithNonce((turnEndingNonce) => {
             return (TurnEndingTriggerArgs _) => {
                 detacherNonce = turnEndingNonce;
                 self.RemoveStatus(status);
@@ -30,8 +30,8 @@ public class AllIn : HardcodedStatus {
         });
     }
     /// <summary>
-    /// Clears the liquefy flag and the doubling modifier; detacherNonce is only set once the
-    /// turn-ending handler has fired.
+    /// Clears the liquefy flag and the doubling modifier, and unregisters the turn-ending hook
+    /// whether or not it has fired.
     /// </summary>
     public override void Detach(RuntimeBattleUnit self) {
         self.liquefyAttacks = false;

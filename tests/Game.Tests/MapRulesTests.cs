@@ -28,6 +28,11 @@ public class MapRulesTests
         Assert.Equal(map.Layers.Sum(l => l.Count), reached.Count);
         Assert.All(map.Layers.SkipLast(1).SelectMany(l => l), n => Assert.NotEmpty(n.LeadsTo));
         Assert.Equal(Describe(map), Describe(new MapGenerator(config, 42).GenerateMap(2)));
+
+        // The first two paths leave the start on different rows.
+        mapConfig.GetFloorConfig(1).NumberOfPaths = 2;
+        for (int seed = 0; seed < 20; seed++)
+            Assert.Equal(2, new MapGenerator(config, seed).GenerateMap(1).Layers[1].Count);
     }
 
     static string Describe(Map map)
