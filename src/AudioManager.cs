@@ -383,8 +383,8 @@ public class AudioManager : MonoBehaviour
         float elapsed = 0f;
 
         float fromStartVolume = from.volume;
-        // The target is read again each frame, so a mute or volume change made during the fade
-        // holds.
+        // The target is read again after each frame, so a mute or volume change made during the
+        // fade holds.
         float targetVolume = mute ? 0f : musicVolume;
 
         // Equal-power crossfade: cos + sin of the same angle keep cos^2 + sin^2 = 1, so
@@ -394,18 +394,18 @@ public class AudioManager : MonoBehaviour
             // Clamped delta: a frame spike would otherwise jump the fade arbitrarily far.
             elapsed += Mathf.Min(Time.unscaledDeltaTime, 0.02f);
             float t = Mathf.Clamp01(elapsed / duration);
-            targetVolume = mute ? 0f : musicVolume;
 
             from.volume = Mathf.Cos(t * Mathf.PI / 2f) * fromStartVolume;
             to.volume = Mathf.Sin(t * Mathf.PI / 2f) * targetVolume;
 
             yield return null;
+            targetVolume = mute ? 0f : musicVolume;
         }
 
         // The final values are set exactly, since the clamped steps can end just short of t = 1.
         from.volume = 0f;
         from.Stop();
-        to.volume = mute ? 0f : musicVolume;
+        to.volume = targetVolume;
 
         crossfadeCoroutine = null;
     }
