@@ -25,17 +25,17 @@ namespace Entities.GenericActions
 			// With no targets, the follow-up actions never run.
 			if (targets.Length == 0) return;
 
-			bool allNotDead = true;
+			bool allLostBlood = true;
 			for (int i = 0; i < targets.Length; i++)
 			{
 				// The follow-ups run only if every target ended below its earlier blood.
 				if (targets[i].currentBlood >= bloodBefore[i])
 				{
-					allNotDead = false;
+					allLostBlood = false;
 					break;
 				}
 			}
-			if (allNotDead)
+			if (allLostBlood)
 				thenActions.Execute(ctx);
 		}
 	}
