@@ -26,7 +26,7 @@ public class BattleUnitTargetingHandler : MonoBehaviour, IPointerClickHandler, I
         
         // The hover flag is raised only when the event reports an entered object. Exit always
         // clears it, whether or not the target is valid.
-        if ((bool)eventData.pointerEnter){
+        if (eventData.pointerEnter){
             targeting.hoveringUnit = true;
         }
         

@@ -146,7 +146,7 @@ public class CardAnimator : MonoBehaviour
             CardView card = cards[i];
             int idx = firstNewIndex + i;
 
-            Vector3 localTarget = (Vector3)handLayout.basePositions[idx];
+            Vector3 localTarget = handLayout.basePositions[idx];
             Vector3 worldTo = handLayout.cardContainer.TransformPoint(localTarget);
             float targetRot = handLayout.baseRotations[idx];
 

@@ -137,7 +137,7 @@ public class HandView:MonoBehaviour
                 CardView card = activeCards[i];
 
                 // Base values from the pre-calculated arrays
-                Vector3 pos = (Vector3)basePositions[i];
+                Vector3 pos = basePositions[i];
                 Quaternion rot = Quaternion.Euler(0f, 0f, baseRotations[i]);
 
                 // Lateral displacement of the neighbours around the hovered card
@@ -155,7 +155,7 @@ public class HandView:MonoBehaviour
                         Vector2 localPoint;
                         RectTransformUtility.ScreenPointToLocalPointInRectangle(
                             cardContainer,
-                            (Vector2)Input.mousePosition,
+                            Input.mousePosition,
                             null,
                             out localPoint
                         );
