@@ -21,8 +21,7 @@ public class ArtifactView : HoverTooltipHandler
         iconImage.sprite = artifactInstance.template.Icon;
         iconImage.enabled = true;
 
-        bool show = artifactInstance.template.needStacks;
-        stacksText.gameObject.SetActive(show);
+        stacksText.gameObject.SetActive(artifactInstance.template.needStacks);
         UpdateStacks();
     }
 

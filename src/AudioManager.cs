@@ -342,8 +342,7 @@ public class AudioManager : MonoBehaviour
 
             // The source is re-read every frame because a crossfade can swap activeMusicSource
             // while this routine runs.
-            AudioSource watched = activeMusicSource;
-            float time = watched.time;
+            float time = activeMusicSource.time;
 
             // The time > 0 check skips the first frames after Play, when time can still read 0.
             if (clip != null && time > 0f && clip.length - time <= leadTime)

@@ -90,8 +90,7 @@ public class BattleCardManager : MonoBehaviour
         // Created cards always carry the created modifier, and Attacks also get liquefy-for-turn
         // while the player has liquefyAttacks.
         var runtimeCard = new RuntimeCard(config, true);
-        var createdCardModifier = AssetRegistry.Instance.createdCardModifier;
-        runtimeCard.AddModifier(createdCardModifier);
+        runtimeCard.AddModifier(AssetRegistry.Instance.createdCardModifier);
         if (addMoment)
             runtimeCard.AddModifier(AssetRegistry.Instance.momentCardModifier);
 
@@ -300,8 +299,7 @@ public class BattleCardManager : MonoBehaviour
         {
             // Choice cards get a random branch, picked before the animation so it can show the
             // selected branch.
-            var selectedIndex = RNGManager.Instance.Battle.Next(0, flashChoice.branches.Count);
-            flashChoice.selectedBranch = selectedIndex;
+            flashChoice.selectedBranch = RNGManager.Instance.Battle.Next(0, flashChoice.branches.Count);
         }
         var consumedVisual = destination == CardPileType.ConsumedCards;
 

@@ -324,7 +324,7 @@ public class BattleUnitView : MonoBehaviour
                 .DOAnchorPosX(SpriteRestPosition.x + distance, duration)
                 .SetEase(Ease.OutCubic)
                 .SetTarget(unitSprite.rectTransform)
-                .SetId("unitSpring");;
+                .SetId("unitSpring");
     }
 
     public Tween SpringBack(float duration)
@@ -334,7 +334,7 @@ public class BattleUnitView : MonoBehaviour
                 .DOAnchorPosX(SpriteRestPosition.x, duration)
                 .SetEase(Ease.InOutCubic)
                 .SetTarget(unitSprite.rectTransform)
-                .SetId("unitSpring");;
+                .SetId("unitSpring");
     }
 
     public void KillSpring()
@@ -348,8 +348,7 @@ public class BattleUnitView : MonoBehaviour
     public void ShowDamageNumber(int amount, DamageNumberType type)
     {
         var canvas = GetComponentInParent<Canvas>().rootCanvas;
-        FloatingNumberView instance;
-        instance = Instantiate(PrefabRegistry.Instance.damageNumber, canvas.transform);
+        FloatingNumberView instance = Instantiate(PrefabRegistry.Instance.damageNumber, canvas.transform);
         instance.transform.position = GetSpriteCenter();
         instance.Initialize(amount, type);
     }

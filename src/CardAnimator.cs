@@ -677,10 +677,9 @@ public class CardAnimator : MonoBehaviour
             img.color = Color.white;
 
             seq.Insert(i * stagger, rt.DOMove(toPos, moveDuration).SetEase(Ease.OutCubic));
-            GameObject go = cardObj;
             // Each placeholder back is destroyed as soon as it lands instead of waiting for the
             // whole flock.
-            seq.InsertCallback(i * stagger + moveDuration, () => UnityEngine.Object.Destroy(go));
+            seq.InsertCallback(i * stagger + moveDuration, () => UnityEngine.Object.Destroy(cardObj));
         }
 
         seq.OnComplete(() => animationManager.UnlockInput());
