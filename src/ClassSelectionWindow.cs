@@ -178,10 +178,10 @@ public class ClassSelectionWindow : MonoBehaviour
 
     private void CreateArtifactView(Artifact artifact)
     {
-        var artifactView = new RuntimeArtifact(artifact, artifact.previewStacks);
-        artifactView.CreateView(artifactContainer);
+        var runtimeArtifact = new RuntimeArtifact(artifact, artifact.previewStacks);
+        runtimeArtifact.CreateView(artifactContainer);
 
-        tempArtifacts.Add(artifactView);
+        tempArtifacts.Add(runtimeArtifact);
     }
 
     private DeckViewWindow deckViewWindow;

@@ -232,7 +232,7 @@ public class HandView:MonoBehaviour
             // subtracted so the arc's apex sits at y = 0 and the other cards fall below it.
             float angleRad = -angle * Mathf.Deg2Rad;
             float x = Mathf.Sin(angleRad) * arcRadius;
-            float z = Mathf.Cos(angleRad) * arcRadius - arcRadius;
-            return new Vector2(x, z);
+            float y = Mathf.Cos(angleRad) * arcRadius - arcRadius;
+            return new Vector2(x, y);
         }
     }
