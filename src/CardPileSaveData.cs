@@ -9,7 +9,7 @@ public class CardPileSaveData
     /// marks a temporary card.
     /// </summary>
     public int cardId;
-    public runtimeCardSaveData temporaryCardData;
+    public RuntimeCardSaveData temporaryCardData;
 
     public static CardPileSaveData FromCardView(CardView cardView)
     {
@@ -23,7 +23,7 @@ public class CardPileSaveData
         // can rebuild them.
         if (runtimeCard.id <= 0)
         {
-            cardPileData.temporaryCardData = runtimeCardSaveData.FromRuntimeCard(runtimeCard);
+            cardPileData.temporaryCardData = RuntimeCardSaveData.FromRuntimeCard(runtimeCard);
         }
 
         return cardPileData;

@@ -43,7 +43,7 @@ public class RunSaveData
     public int bloodShards;
     public int cardRemovalsPurchased;
     public int cardUpgradesPurchased;
-    public List<runtimeCardSaveData> metaDeck = new List<runtimeCardSaveData>();
+    public List<RuntimeCardSaveData> metaDeck = new List<RuntimeCardSaveData>();
     public List<ArtifactInstanceSaveData> artifactData = new List<ArtifactInstanceSaveData>();
     public int currentFloor;
 
@@ -80,8 +80,8 @@ public class RunSaveData
         };
 
         data.metaDeck = runData.metaDeck?
-            .Select(runtimeCardSaveData.FromRuntimeCard)
-            .ToList() ?? new List<runtimeCardSaveData>();
+            .Select(RuntimeCardSaveData.FromRuntimeCard)
+            .ToList() ?? new List<RuntimeCardSaveData>();
 
         // Null artifacts are dropped before conversion.
         data.artifactData = runData.artifacts?

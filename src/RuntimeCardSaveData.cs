@@ -3,19 +3,18 @@ using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// A saved RuntimeCard: its id, its template's guid and its modifiers. The lower-case name is the
-/// one every caller uses.
+/// A saved RuntimeCard: its id, its template's guid and its modifiers.
 /// </summary>
 [Serializable]
-public class runtimeCardSaveData
+public class RuntimeCardSaveData
 {
     public int id;
     public string cardGuid;
     public List<CardModifierSaveData> modifiers = new List<CardModifierSaveData>();
 
-    public static runtimeCardSaveData FromRuntimeCard(RuntimeCard card)
+    public static RuntimeCardSaveData FromRuntimeCard(RuntimeCard card)
     {
-        return new runtimeCardSaveData
+        return new RuntimeCardSaveData
         {
             id = card.id,
             cardGuid = card.template.guid,
