@@ -79,7 +79,7 @@ public class PlayerSettingsManager
     {
         EnsureDirectoryExists();
         // Every written file is stamped version 3, whatever version it was loaded from.
-        settings.version = 3;
+        settings.version = SaveMigrationRunner.CurrentSettingsVersion;
 
         string json = JsonConvert.SerializeObject(settings, Formatting.Indented);
         string tempPath = savePath + ".tmp";

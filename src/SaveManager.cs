@@ -283,7 +283,7 @@ public class SaveManager
     {
         var saveData = new SaveData
         {
-            version = 3,
+            version = SaveMigrationRunner.CurrentSaveVersion,
             gameState = gameState,
             seed = GameManager.Instance.CurrentSeed,
         };
