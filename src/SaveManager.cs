@@ -234,32 +234,32 @@ public class SaveManager
     // Build save data from current game state
     public void SaveCurrentState(GameState gameState)
     {
-        SaveCurrentState(gameState, shopData: (ShopSaveData)null, eventData: (EventSaveData)null, restData: (RestSaveData)null, battleData: (BattleSaveData)null, rewardsData: (RewardsSaveData)null);
+        SaveCurrentState(gameState, shopData: null, eventData: null, restData: null, battleData: null, rewardsData: null);
     }
 
     public void SaveCurrentState(GameState gameState, ShopSaveData shopData)
     {
-        SaveCurrentState(gameState, shopData: shopData, eventData: (EventSaveData)null, restData: (RestSaveData)null, battleData: (BattleSaveData)null, rewardsData: (RewardsSaveData)null);
+        SaveCurrentState(gameState, shopData: shopData, eventData: null, restData: null, battleData: null, rewardsData: null);
     }
 
     public void SaveCurrentState(GameState gameState, EventSaveData eventData)
     {
-        SaveCurrentState(gameState, shopData: (ShopSaveData)null, eventData: eventData, restData: (RestSaveData)null, battleData: (BattleSaveData)null, rewardsData: (RewardsSaveData)null);
+        SaveCurrentState(gameState, shopData: null, eventData: eventData, restData: null, battleData: null, rewardsData: null);
     }
 
     public void SaveCurrentState(GameState gameState, RestSaveData restData)
     {
-        SaveCurrentState(gameState, shopData: (ShopSaveData)null, eventData: (EventSaveData)null, restData: restData, battleData: (BattleSaveData)null, rewardsData: (RewardsSaveData)null);
+        SaveCurrentState(gameState, shopData: null, eventData: null, restData: restData, battleData: null, rewardsData: null);
     }
 
     public void SaveCurrentState(GameState gameState, RewardsSaveData rewardsData)
     {
-        SaveCurrentState(gameState, shopData: (ShopSaveData)null, eventData: (EventSaveData)null, restData: (RestSaveData)null, battleData: (BattleSaveData)null, rewardsData: rewardsData);
+        SaveCurrentState(gameState, shopData: null, eventData: null, restData: null, battleData: null, rewardsData: rewardsData);
     }
 
     public void SaveCurrentState(GameState gameState, BattleSaveData battleData, RewardsSaveData rewardsData)
     {
-        SaveCurrentState(gameState, shopData: (ShopSaveData)null, eventData: (EventSaveData)null, restData: (RestSaveData)null, battleData: battleData, rewardsData: rewardsData);
+        SaveCurrentState(gameState, shopData: null, eventData: null, restData: null, battleData: battleData, rewardsData: rewardsData);
     }
 
     private void SaveCurrentState(GameState gameState, ShopSaveData shopData, EventSaveData eventData, RestSaveData restData, BattleSaveData battleData, RewardsSaveData rewardsData)
