@@ -723,12 +723,12 @@ public class MapManager : MonoBehaviour
     {
         int currentBlood = runData.currentBlood;
         int bloodShards = runData.bloodShards;
-        int totalShards = currentBlood + bloodShards;
+        int total = currentBlood + bloodShards;
 
         // Chance of battle is currentBlood/(currentBlood+bloodShards). Example: blood 30 and
         // shards 10 give a 75% battle. With no total it is always a battle, which avoids
         // Next(0,0).
-        if (totalShards <= 0 || RNGManager.Instance.Events.Next(0, totalShards) < currentBlood)
+        if (total <= 0 || RNGManager.Instance.Events.Next(0, total) < currentBlood)
         {
             runData.RecordMapEntry(new MapHistoryEntry("EventCombat"));
             StartBattle(node, BattleType.Common);

@@ -153,11 +153,11 @@ public class SaveManager
         {
             string json = File.ReadAllText(path);
             JObject root = JObject.Parse(json);
-            (MigrationResult result, string saveVersion) = SaveMigrationRunner.RunSaveMigrations(root);
+            (MigrationResult result, string error) = SaveMigrationRunner.RunSaveMigrations(root);
 
             if (result == MigrationResult.TooNew)
             {
-                SaveVersionError = saveVersion;
+                SaveVersionError = error;
                 return false;
             }
 

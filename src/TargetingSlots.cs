@@ -154,7 +154,7 @@ public class TargetingSlots
         {
             if (slotValues[i] == slot) return skip;
             if (slots[i] is PlayerSelectedUnit) skip++;
-            else if (slots[i] is PlayerUnitMultiselect mm) skip += mm.Count;
+            else if (slots[i] is PlayerUnitMultiselect multiselect) skip += multiselect.Count;
         }
         // An unknown slot falls back to index 0.
         return 0;
@@ -173,7 +173,7 @@ public class TargetingSlots
         {
             if (slotValues[i] == slot) return skip;
             if (slots[i] is PlayerSelectedCard) skip++;
-            else if (slots[i] is PlayerCardMultiselect mm) skip += mm.Count;
+            else if (slots[i] is PlayerCardMultiselect multiselect) skip += multiselect.Count;
         }
         return 0;
     }
@@ -194,7 +194,7 @@ public class TargetingSlots
         {
             if (slotValues[i] == slot) return (start, multiselectCount);
             if (slots[i] is PlayerSelectedUnit) start++;
-            else if (slots[i] is PlayerUnitMultiselect mm) start += mm.Count;
+            else if (slots[i] is PlayerUnitMultiselect multiselect) start += multiselect.Count;
         }
         // A slot missing from the list starts after all slots' picks.
         return (start, multiselectCount);
@@ -213,7 +213,7 @@ public class TargetingSlots
         {
             if (slotValues[i] == slot) return (start, multiselectCount);
             if (slots[i] is PlayerSelectedCard) start++;
-            else if (slots[i] is PlayerCardMultiselect mm) start += mm.Count;
+            else if (slots[i] is PlayerCardMultiselect multiselect) start += multiselect.Count;
         }
         return (start, multiselectCount);
     }
