@@ -87,10 +87,8 @@ public class MapConnectionLine : MonoBehaviour
         float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
 
         // 线条从起点开始
-        Vector2 midPoint = fromPos;
-
         // 设置线条位置（起点）
-        rectTransform.anchoredPosition = midPoint;
+        rectTransform.anchoredPosition = fromPos;
 
         // 设置线条长度
         rectTransform.sizeDelta = new Vector2(length, rectTransform.sizeDelta.y);

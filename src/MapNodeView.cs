@@ -58,10 +58,9 @@ public class MapNodeView : HoverTooltipHandler, IPointerClickHandler
     public void OnValidate()
     {
         // Resize the mapping array to match the number of NodeType enum values.
-        System.Array enumValues = System.Enum.GetValues(typeof(NodeType));
         // OnValidate writes nodeType = (NodeType)i, so enum values are assumed to run 0..N-1 with
         // no gaps; a gap would mislabel entries.
-        NodeType[] enumVals = enumValues as NodeType[];
+        NodeType[] enumVals = System.Enum.GetValues(typeof(NodeType)) as NodeType[];
 
         if (nodeTypeMappings == null || nodeTypeMappings.Length != enumVals.Length)
         {
